@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain data for one setup slot. The three-argument constructor leaves the stars at 0 and type at
+/// its enum default.
+/// </summary>
+public class PlayerSetupList{
+
+	public PlayerSetupList(){}
+
+	
+	public PlayerSetupList(string name,bool bot,PlayerInfo.PlayerColor color){
+		playerName = name;
+		playerBot = bot;
+		playerColor = color;
+	}
+
+    public PlayerSetupList(string name, bool bot, PlayerInfo.PlayerColor color, int star0, int star1, int star2, AIPlayer.AIPlayerKind kind)
+    {
+        playerName = name;
+        playerBot = bot;
+        playerColor = color;
+        this.star0 = star0;
+        this.star1 = star1;
+        this.star2 = star2;
+        this.type = kind;
+    }
+
+	public string playerName {get; set;}
+	public bool playerBot  {get; set;}
+    public PlayerInfo.PlayerColor playerColor { get; set; }
+    public int star0;
+    public int star1;
+    public int star2;
+    public AIPlayer.AIPlayerKind type;
+
+}
