@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The host's part: builds the objects of one scene as the Unity player would load them, then reads
+/// commands from standard input, one a line, and prints what the pop-ups show.
+/// </summary>
+public static class Example
+{
+    private static readonly Dictionary<PopUpWindow, string> popUps = new Dictionary<PopUpWindow, string>();
+
+    public static int Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "menu");
+        string line;
+        while ((line = Console.ReadLine()) != null && Run(line))
+        {
+        }
+        return 0;
+    }
+
+    /// <summary>Clears everything and loads the scene: menu, game or lobby.</summary>
+    public static void Start(string scene)
+    {
+        Host.Reset();
+        popUps.Clear();
+        Host.SceneLoader = Load;
+        Load(scene);
+    }
+
+    private static void Load(string level)
+    {
+        string name = level == "CameraStaging" ? "game" : level == "PlayerStaging" ? "menu" : level;
+        string file = Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".txt");
+        if (File.Exists(file))
+            Host.Build(file);
+        else
+            Console.WriteLine("No scene " + level);
+    }
+
+    /// <summary>
+    /// Runs one command: click PATH, key KEYCODE (pressed for one frame), frames N, seconds S,
+    /// print PATH, quit. Returns false when the program should end.
+    /// </summary>
+    public static bool Run(string line)
+    {
+        string[] parts = line.Trim().Split(' ', 2);
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "":
+                break;
+            case "quit":
+                return false;
+            case "click":
+                Console.WriteLine(Host.Click(GameObject.Find(arg)) ? "clicked " + arg : "cannot click " + arg);
+                break;
+            case "key":
+                Host.Key(Enum.Parse<KeyCode>(arg));
+                Host.Frames(1);
+                break;
+            case "frames":
+                Host.Frames(int.Parse(arg));
+                break;
+            case "seconds":
+                Host.Seconds(float.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+            case "print":
+                Console.WriteLine(Describe(arg));
+                break;
+            default:
+                Console.WriteLine("Unknown command: " + line);
+                break;
+        }
+        ReportPopUps();
+        return !Host.QuitRequested;
+    }
+
+    /// <summary>An object found by name or path, active or not.</summary>
+    public static GameObject Find(string path)
+    {
+        string[] names = path.Split('/');
+        return Host.Objects().FirstOrDefault(go =>
+        {
+            Transform t = go.transform;
+            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != names[i])
+                    return false;
+            return true;
+        });
+    }
+
+    private static string Describe(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+            return path + ": not found";
+        string text = path + ": " + (go.activeInHierarchy ? "active" : "inactive") + ", position " + go.transform.position;
+        if (go.GetComponent<UILabel>() != null)
+            text += ", label \"" + go.GetComponent<UILabel>().text + "\"";
+        if (go.GetComponent<UISprite>() != null)
+            text += ", sprite " + go.GetComponent<UISprite>().spriteName;
+        return text;
+    }
+
+    private static void ReportPopUps()
+    {
+        foreach (GameObject go in Host.Objects())
+        {
+            PopUpWindow popUp = go.GetComponent<PopUpWindow>();
+            if (popUp != null && go.activeInHierarchy && !popUps.ContainsKey(popUp))
+            {
+                popUps[popUp] = string.Join(" | ", Labels(go.transform));
+                Console.WriteLine("[pop-up] " + popUps[popUp]);
+            }
+        }
+        foreach (PopUpWindow closed in popUps.Keys.Where(p => p == null && popUps[p] != null).ToList())
+        {
+            Console.WriteLine("[pop-up closed] " + popUps[closed]);
+            popUps[closed] = null;
+        }
+    }
+
+    private static IEnumerable<string> Labels(Transform parent)
+    {
+        foreach (Transform child in parent)
+        {
+            UILabel label = child.GetComponent<UILabel>();
+            if (child.gameObject.activeSelf && label != null && label.text != "")
+                yield return label.text;
+            foreach (string text in Labels(child))
+                yield return text;
+        }
+    }
+}
