@@ -23,9 +23,14 @@ public static class Example
         return 0;
     }
 
-    /// <summary>Clears everything and loads the scene: menu, game or lobby.</summary>
+    /// <summary>
+    /// Clears everything and loads the scene: menu, game or lobby. Unless WWW_REWRITE says otherwise,
+    /// the alert API's fixed host is this machine's port 5080, where stubs/server serves it.
+    /// </summary>
     public static void Start(string scene)
     {
+        if (Environment.GetEnvironmentVariable("WWW_REWRITE") == null)
+            Environment.SetEnvironmentVariable("WWW_REWRITE", "https://api.dorvazo.example/=http://127.0.0.1:5080/");
         Host.Reset();
         popUps.Clear();
         Host.SceneLoader = Load;

@@ -1,17 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// The audio settings on the main camera: whether sound effects and music are on.
+/// The audio settings on the main camera: whether sound effects and music are on. Both are on until
+/// the settings store 0 under "Effects" or "Music".
 /// </summary>
 public class AudioPlaySource : MonoBehaviour
 {
     public bool isEffects()
     {
-        throw new System.NotImplementedException("Menu screen: player setup, pawn colours, tutorial mode, map rules pop-up, what's-new and alerts, button sounds, maps that must be bought");
+        return PlayerPrefs.GetInt("Effects", 1) == 1;
     }
 
     public bool isMusic()
     {
-        throw new System.NotImplementedException("Menu screen: player setup, pawn colours, tutorial mode, map rules pop-up, what's-new and alerts, button sounds, maps that must be bought");
+        return PlayerPrefs.GetInt("Music", 1) == 1;
     }
 }

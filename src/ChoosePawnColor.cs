@@ -1,10 +1,22 @@
+
 /// <summary>
-/// Tells the pawn colour number, counted from 1, that a pawn sprite name stands for.
+/// Reads a pawn colour back from its sprite name.
 /// </summary>
 public class ChoosePawnColor
 {
+    /// <summary>
+    /// The 1-based colour whose pawn sprite has this name (the inverse of
+    /// GamePlay.GetSpriteNameOfPawn), or 0 when the name is no pawn colour.
+    /// </summary>
     public static int getSpriteIndex(string spriteName)
     {
-        throw new System.NotImplementedException("Menu screen: player setup, pawn colours, tutorial mode, map rules pop-up, what's-new and alerts, button sounds, maps that must be bought");
+        for (int i = 1; i <= 6; i++)
+        {
+            if (GamePlay.GetSpriteNameOfPawn((PlayerInfo.PlayerColor)i) == spriteName)
+            {
+                return i;
+            }
+        }
+        return 0;
     }
 }

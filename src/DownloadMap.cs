@@ -1,12 +1,18 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Downloads a map's data when it is not yet on the device.
+/// Checks that a map's data is on this machine before a game on it is joined.
 /// </summary>
 public class DownloadMap : MonoBehaviour
 {
+    /// <summary>
+    /// False when the map's data file is already there; true when it is missing, so the join has to
+    /// wait for it.
+    /// </summary>
     public bool DownloadMapIfNeeded(string mapName)
     {
-        throw new System.NotImplementedException("Menu screen: player setup, pawn colours, tutorial mode, map rules pop-up, what's-new and alerts, button sounds, maps that must be bought");
+        return !File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "Maps", mapName + ".txt"));
     }
 }

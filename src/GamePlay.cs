@@ -26,9 +26,29 @@ public class GamePlay : MonoBehaviour
         throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
     }
 
+    /// <summary>
+    /// The pawn sprite of a colour (ChoosePawnColor.getSpriteIndex reads it back); "pawn_none" for
+    /// no colour.
+    /// </summary>
     public static string GetSpriteNameOfPawn(PlayerInfo.PlayerColor color)
     {
-        throw new System.NotImplementedException("Menu screen: player setup, pawn colours, tutorial mode, map rules pop-up, what's-new and alerts, button sounds, maps that must be bought");
+        switch (color)
+        {
+            case PlayerInfo.PlayerColor.colorP1:
+                return "pawn_red";
+            case PlayerInfo.PlayerColor.colorP2:
+                return "pawn_blue";
+            case PlayerInfo.PlayerColor.colorP3:
+                return "pawn_green";
+            case PlayerInfo.PlayerColor.colorP4:
+                return "pawn_yellow";
+            case PlayerInfo.PlayerColor.colorP5:
+                return "pawn_purple";
+            case PlayerInfo.PlayerColor.colorP6:
+                return "pawn_black";
+            default:
+                return "pawn_none";
+        }
     }
 
     public void InsertColorBlindModeCityTokenIfNeeded(BoardFieldHex hex)

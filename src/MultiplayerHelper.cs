@@ -42,28 +42,30 @@ public class MultiplayerHelper
     public event OnOtherPlayerTookLoanHandler OnOtherPlayerTookLoan;
     public event OnSendAccountRecoveryEmailResultRecivedHandler OnSendAccountRecoveryEmailResultRecived;
 
+    private static MultiplayerHelper multiplayerHelperInstance;
+
+    private SteamPhotonGameClient client;
+
     public static MultiplayerHelper MultiplayerHelperInstance
     {
         get
         {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            if (multiplayerHelperInstance == null)
+            {
+                multiplayerHelperInstance = new MultiplayerHelper();
+            }
+            return multiplayerHelperInstance;
         }
     }
 
     public static bool IsMultiplayerHelperInstanceActive
     {
-        get
-        {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
+        get { return multiplayerHelperInstance != null; }
     }
 
     public bool IsConnectedAndInRoom
     {
-        get
-        {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
+        get { return client != null && client.CurrentRoom != null; }
     }
 
     public bool IsLocalPlayerRoomOwner
@@ -199,8 +201,15 @@ public class MultiplayerHelper
         throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
     }
 
+    /// <summary>
+    /// Asks the room for the colour; false when there is no room, as in a local game.
+    /// </summary>
     public bool TakePawnColor(PlayerInfo.PlayerColor color)
     {
+        if (!IsConnectedAndInRoom)
+        {
+            return false;
+        }
         throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
     }
 }

@@ -10,6 +10,7 @@ public class PopUpTests
     public PopUpTests()
     {
         Example.Start("menu");
+        PlayerPrefs.SetFloat("GameVersion", 3f);
     }
 
     private static string Text(string path)

@@ -7,6 +7,7 @@ public class SizingTests
     public SizingTests()
     {
         Example.Start("menu");
+        PlayerPrefs.SetFloat("GameVersion", 3f);
     }
 
     [Fact]

@@ -88,35 +88,78 @@ public class UIEventTrigger : MonoBehaviour
     }
 }
 
-/// <summary>Text by key from Resources/Localization.csv (KEY,English); a missing key gives the key itself.</summary>
+/// <summary>
+/// Text by key from Resources/Localization.csv (KEY, then a column a language); a missing key gives
+/// the key itself. As in NGUI, the language comes from the preference "Language", else the first
+/// column, and is stored there once loaded.
+/// </summary>
 public static class Localization
 {
     private static Dictionary<string, string> texts;
+    private static string language;
 
     public static string Get(string key)
     {
-        if (texts == null)
-            texts = Load();
+        if (texts == null || PlayerPrefs.GetString("Language") != language)
+            Load();
         return texts.TryGetValue(key, out string text) ? text : key;
     }
 
-    private static Dictionary<string, string> Load()
+    private static void Load()
     {
-        var result = new Dictionary<string, string>();
+        texts = new Dictionary<string, string>();
         string file = Resources.FindFile("Localization");
-        if (file == null)
-            return result;
-        foreach (string line in File.ReadAllLines(file).Skip(1))
+        string[] lines = file == null ? new[] { "KEY,English" } : File.ReadAllLines(file);
+        string[] languages = lines[0].Split(',');
+        language = PlayerPrefs.GetString("Language");
+        int column = Array.IndexOf(languages, language);
+        if (column < 1)
         {
-            int comma = line.IndexOf(',');
-            if (comma <= 0)
-                continue;
-            string value = line.Substring(comma + 1);
-            if (value.StartsWith("\"") && value.EndsWith("\""))
-                value = value.Substring(1, value.Length - 2).Replace("\"\"", "\"");
-            result[line.Substring(0, comma)] = value.Replace("\\n", "\n");
+            column = 1;
+            language = languages[1];
         }
-        return result;
+        PlayerPrefs.SetString("Language", language);
+        foreach (string line in lines.Skip(1))
+        {
+            List<string> fields = SplitCsv(line);
+            if (fields.Count > column)
+                texts[fields[0]] = fields[column].Replace("\\n", "\n");
+        }
+    }
+
+    private static List<string> SplitCsv(string line)
+    {
+        var fields = new List<string>();
+        var field = new System.Text.StringBuilder();
+        bool quoted = false;
+        for (int i = 0; i < line.Length; i++)
+        {
+            char c = line[i];
+            if (c == '"' && quoted && i + 1 < line.Length && line[i + 1] == '"')
+                field.Append(line[++i]);
+            else if (c == '"')
+                quoted = !quoted;
+            else if (c == ',' && !quoted)
+            {
+                fields.Add(field.ToString());
+                field.Clear();
+            }
+            else
+                field.Append(c);
+        }
+        fields.Add(field.ToString());
+        return fields;
+    }
+}
+
+/// <summary>Sets its label's text from a localization key when it starts, as NGUI's scenes do.</summary>
+public class UILocalize : MonoBehaviour
+{
+    public string key;
+
+    void Start()
+    {
+        GetComponent<UILabel>().text = Localization.Get(key);
     }
 }
 

@@ -68,7 +68,7 @@ namespace UnityEngine
             if (waitFor is Coroutine nested)
                 return nested.done;
             if (waitFor is WWW request)
-                return request.isDone;
+                return request.Wait();
             return true;
         }
     }
@@ -128,6 +128,13 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return request.IsCompleted; } }
+
+        /// <summary>The frame that waits on a request takes as long as the request.</summary>
+        internal bool Wait()
+        {
+            ((IAsyncResult)request).AsyncWaitHandle.WaitOne();
+            return true;
+        }
 
         public string error
         {
