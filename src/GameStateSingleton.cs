@@ -1,16 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
 /// <summary>
-/// Holds the one GameState of the running game and loads a game from a move log or from its room.
+/// Holds the one GameState of the running game: a new game from the menu's setup, or a game loaded
+/// from a move log or from its room. The log is text: "map", "mode" and one "player" line a player
+/// (colour, 1 for AI, name), then one "move" line a move (type, val, x, y, specialVal1,
+/// specialBool, directions).
 /// </summary>
 public class GameStateSingleton
 {
+    private static GameState instance;
+
     public static GameState getInstance()
     {
-        throw new System.NotImplementedException("Game rules: GameState and its model, maps, rail tiles, links, goods, the move log");
+        return instance;
     }
 
-    public static void loadGameFromLog(string log, bool flag)
+    /// <summary>A new game: the players in their setup order, all on this machine.</summary>
+    public static GameState newGame(List<PlayerSetupList> players, Board.MapType mapType, bool baseMode)
     {
-        throw new System.NotImplementedException("Game rules: GameState and its model, maps, rail tiles, links, goods, the move log");
+        PlayerInfo[] infos = players.Select((p, i) => new PlayerInfo(p.playerName, p.playerColor, i, p.playerBot, true)).ToArray();
+        instance = new GameState(mapType, infos, baseMode);
+        return instance;
+    }
+
+    /// <summary>The running game's setup and every move it logged.</summary>
+    public static string saveGameToLog()
+    {
+        GameState game = instance;
+        StringBuilder log = new StringBuilder();
+        log.Append("map ").Append(game.mapType).Append('\n');
+        log.Append("mode ").Append(game.isBaseMode ? "basic" : "standard").Append('\n');
+        foreach (PlayerInfo player in game.playersOrderInfo.OrderBy(p => p.playerNumber))
+        {
+            log.Append("player ").Append((int)player.color).Append(' ').Append(player.isBot ? 1 : 0).Append(' ').Append(player.name).Append('\n');
+        }
+        foreach (InfoMove move in game.log)
+        {
+            log.Append("move ").Append(move.mooveType).Append(' ').Append(move.val).Append(' ').Append(move.x).Append(' ').Append(move.y).Append(' ')
+                .Append(move.specialVal1).Append(' ').Append(move.specialBool ? 1 : 0).Append(' ')
+                .Append(move.directions == null || move.directions.Count == 0 ? "-" : string.Join(",", move.directions)).Append('\n');
+        }
+        return log.ToString();
+    }
+
+    /// <summary>
+    /// Starts the logged game anew. With applyMoves its moves are made at once; otherwise they wait
+    /// in notLoadedMoves for the game screen to play them out, and stay in the log.
+    /// </summary>
+    public static void loadGameFromLog(string log, bool applyMoves)
+    {
+        Board.MapType mapType = Board.MapType.MAP_000_USA;
+        bool baseMode = false;
+        List<PlayerSetupList> players = new List<PlayerSetupList>();
+        List<InfoMove> moves = new List<InfoMove>();
+        foreach (string line in log.Split('\n'))
+        {
+            string[] words = line.Trim().Split(' ');
+            switch (words[0])
+            {
+                case "map":
+                    mapType = (Board.MapType)Enum.Parse(typeof(Board.MapType), words[1]);
+                    break;
+                case "mode":
+                    baseMode = words[1] == "basic";
+                    break;
+                case "player":
+                    players.Add(new PlayerSetupList(string.Join(" ", words.Skip(3)), words[2] == "1", (PlayerInfo.PlayerColor)int.Parse(words[1])));
+                    break;
+                case "move":
+                    InfoMove move = new InfoMove((InfoMove.MooveType)Enum.Parse(typeof(InfoMove.MooveType), words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
+                    move.specialVal1 = int.Parse(words[5]);
+                    move.specialBool = words[6] == "1";
+                    move.directions = words[7] == "-" ? new List<int>() : words[7].Split(',').Select(int.Parse).ToList();
+                    moves.Add(move);
+                    break;
+            }
+        }
+        GameState game = newGame(players, mapType, baseMode);
+        if (applyMoves)
+        {
+            foreach (InfoMove move in moves)
+            {
+                game.makeMove(move);
+            }
+        }
+        else
+        {
+            game.notLoadedMoves = moves;
+            game.log = new List<InfoMove>(moves);
+        }
     }
 
     public static void LoadGameFromRoom(bool flag)

@@ -1,6 +1,7 @@
+
 /// <summary>
-/// One player of a game: pawn colour, network number, money, income and whether the player is
-/// local.
+/// One player of a game: pawn colour, network number, money, income, victory points, locomotive
+/// and the action tile taken this round.
 /// </summary>
 public class PlayerInfo
 {
@@ -26,20 +27,43 @@ public class PlayerInfo
     public PlayerColor color;
     public int incomeLevel;
     public bool isLocal;
+    public bool isBot;
+    public bool isBankrupt;
     public int moneyCount;
     public string name;
     public int playerNumber;
+    public int victoryPoints;
+    public int locomotive = 1;
+    public bool hasActionKey;
+    public GameState.ActionKeyType actionKey;
+
+    public PlayerInfo(string name, PlayerColor color, int playerNumber, bool isBot, bool isLocal)
+    {
+        this.name = name;
+        this.color = color;
+        this.playerNumber = playerNumber;
+        this.isBot = isBot;
+        this.isLocal = isLocal;
+    }
 
     public bool IsHumanAndLocal
     {
-        get
-        {
-            throw new System.NotImplementedException("Game rules: GameState and its model, maps, rail tiles, links, goods, the move log");
-        }
+        get { return !isBot && isLocal; }
     }
 
+    /// <summary>
+    /// Money the player can spend or bid; a debt counts as none.
+    /// </summary>
     public int avalibleMoney()
     {
-        throw new System.NotImplementedException("Game rules: GameState and its model, maps, rail tiles, links, goods, the move log");
+        return moneyCount > 0 ? moneyCount : 0;
+    }
+
+    /// <summary>
+    /// Whether the player took this tile this round to use it, not as a plain pass.
+    /// </summary>
+    public bool holds(GameState.ActionKeyType key)
+    {
+        return hasActionKey && actionKey == key;
     }
 }

@@ -1,9 +1,17 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The rail tile kinds of a game, indexed by tile index.
+/// The thirteen rail tile kinds, indexed by tile index in the order of their prefabs.
 /// </summary>
 public class RailsDictionary
 {
-    public List<RailTail> railTiles;
+    public List<RailTail> railTiles = new List<RailTail>();
+
+    public RailsDictionary()
+    {
+        for (int i = 0; i < RailTail.tileNames.Length; i++)
+        {
+            railTiles.Add(new RailTail(i));
+        }
+    }
 }
