@@ -997,34 +997,61 @@ public class GameState
 
     #region AI decisions
 
+    /// <summary>The minimum bid while it is at most 3 and a third of the money, else a pass (-1).</summary>
     public int ai_bid()
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        int bid = currentBidMinimumLevel;
+        return bid <= 3 && bid * 3 <= current.avalibleMoney() ? bid : -1;
     }
 
     public List<InfoMove> ai_buildTrackNew()
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        return aimanager.planBuild(this);
     }
 
+    /// <summary>Loans until the money reaches 10, keeping the income at -4 or more.</summary>
     public int ai_buyCapital()
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        int loans = 0;
+        while (current.moneyCount + loanMoney * loans < 10 && current.incomeLevel - loans > -4 && loans < maxCapitalToBuy(currentPlayer))
+        {
+            loans++;
+        }
+        return loans;
     }
 
+    /// <summary>Income in the first half of the game, victory points in the second.</summary>
     public bool ai_increaseVictoryPoints(int ernedPoints, int playerNumber)
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        return round * 2 > board.rounds;
     }
 
+    /// <summary>
+    /// The delivery that earns the player most; without one, an upgrade when a longer locomotive
+    /// would make one; else a pass (a path with no towns).
+    /// </summary>
     public PathForMoveGoods ai_moveGoods()
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        PathForMoveGoods path = aimanager.bestDelivery(this, current.locomotive);
+        if (path != null)
+        {
+            return path;
+        }
+        path = new PathForMoveGoods();
+        path.upgradeLocomotive = current.locomotive < highestLocomotive && aimanager.bestDelivery(this, current.locomotive + 1) != null;
+        return path;
     }
 
+    /// <summary>The first free tile of: locomotive (while it is short), engineer, first move, first build, production, urbanization, turn order pass.</summary>
     public ActionKeyType ai_selectActionKey()
     {
-        throw new System.NotImplementedException("AI players' decisions and build planning through ConnectionToBuild");
+        List<ActionKeyType> wanted = new List<ActionKeyType> { ActionKeyType.Engineer, ActionKeyType.FirstMove, ActionKeyType.FirstBuild, ActionKeyType.Production, ActionKeyType.Urbanization, ActionKeyType.TurnOrderPass };
+        if (current.locomotive < 3)
+        {
+            wanted.Insert(0, ActionKeyType.Locomotive);
+        }
+        wanted.Add(ActionKeyType.Locomotive);
+        return wanted.First(isActionKeyFree);
     }
 
     #endregion
