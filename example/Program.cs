@@ -15,7 +15,7 @@ public static class Example
 
     public static int Main(string[] args)
     {
-        Start(args.Length > 0 ? args[0] : "menu");
+        Start(args.Length > 0 ? args[0] : "menu", args.Skip(1).ToArray());
         string line;
         while ((line = Console.ReadLine()) != null && Run(line))
         {
@@ -24,17 +24,53 @@ public static class Example
     }
 
     /// <summary>
-    /// Clears everything and loads the scene: menu, game or lobby. Unless WWW_REWRITE says otherwise,
-    /// the alert API's fixed host is this machine's port 5080, where stubs/server serves it.
+    /// Clears everything and loads the scene: menu, lobby, game (options: the map, then "ai" or
+    /// "human" for each player, and "basic" for the basic rules; three AI players on the USA map
+    /// and the standard rules by default), or replay with a log
+    /// file. Unless WWW_REWRITE says otherwise, the alert API's fixed host is this machine's port
+    /// 5080, where stubs/server serves it.
     /// </summary>
-    public static void Start(string scene)
+    public static void Start(string scene, params string[] options)
     {
         if (Environment.GetEnvironmentVariable("WWW_REWRITE") == null)
             Environment.SetEnvironmentVariable("WWW_REWRITE", "https://api.dorvazo.example/=http://127.0.0.1:5080/");
         Host.Reset();
         popUps.Clear();
         Host.SceneLoader = Load;
-        Load(scene);
+        if (scene == "game")
+        {
+            StartGame(options);
+        }
+        else if (scene == "replay")
+        {
+            GameStateSingleton.loadGameFromLog(File.ReadAllText(options[0]), false);
+            Load("CameraStaging");
+        }
+        else
+        {
+            Load(scene);
+        }
+    }
+
+    /// <summary>Sets the menu's setup from the options and presses its start button.</summary>
+    private static void StartGame(string[] options)
+    {
+        Load("menu");
+        SaveGam setup = GameObject.Find("BackgroundImg").GetComponent<SaveGam>();
+        setup.mapType = options.Length > 0 ? Enum.Parse<Board.MapType>(options[0]) : Board.MapType.MAP_000_USA;
+        setup.baseModeTutorialSelected = options.Contains("basic");
+        string[] kinds = options.Skip(1).Where(o => o != "basic").ToArray();
+        if (kinds.Length == 0)
+        {
+            kinds = new[] { "ai", "ai", "ai" };
+        }
+        setup.players.Clear();
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            setup.players.Add(new PlayerSetupList((kinds[i] == "ai" ? "AI " : "Player ") + (i + 1), kinds[i] == "ai", (PlayerInfo.PlayerColor)(i + 1)));
+        }
+        Host.Click(GameObject.Find("StartBtn"));
+        Host.Frames(1);
     }
 
     private static void Load(string level)
@@ -49,7 +85,9 @@ public static class Example
 
     /// <summary>
     /// Runs one command: click PATH, key KEYCODE (pressed for one frame), frames N, seconds S,
-    /// print PATH, quit. Returns false when the program should end.
+    /// print PATH, tap ROW COLUMN (a tap on that hex of the map), savelog FILE (the game's move
+    /// log), quit. Returns false when the program
+    /// should end.
     /// </summary>
     public static bool Run(string line)
     {
@@ -77,12 +115,28 @@ public static class Example
             case "print":
                 Console.WriteLine(Describe(arg));
                 break;
+            case "tap":
+                int[] hex = arg.Split(' ').Select(int.Parse).ToArray();
+                Host.Tap(ScreenPointOfHex(hex[0], hex[1]), GameObject.Find("UI Root"));
+                break;
+            case "savelog":
+                File.WriteAllText(arg, GameStateSingleton.saveGameToLog());
+                break;
             default:
                 Console.WriteLine("Unknown command: " + line);
                 break;
         }
         ReportPopUps();
         return !Host.QuitRequested;
+    }
+
+    /// <summary>Where the hex at row, column is on the screen of the main camera.</summary>
+    private static Vector3 ScreenPointOfHex(int row, int column)
+    {
+        Camera camera = Camera.main;
+        float pixelsPerUnit = Screen.height / (2f * camera.orthographicSize);
+        Vector3 offset = new Vector3(VectorMap.points[row, column, 0], VectorMap.points[row, column, 1], 0) - camera.transform.position;
+        return new Vector3(Screen.width / 2f + offset.x * pixelsPerUnit, Screen.height / 2f + offset.y * pixelsPerUnit, 0);
     }
 
     /// <summary>An object found by name or path, active or not.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 /// <summary>
@@ -9,6 +10,8 @@ using System.Linq;
 public class AIManager
 {
     public ConnectionsGraph connectionsGraph;
+
+    private int tutorialRoundShown;
 
     private static bool isTown(BoardFieldHex hex)
     {
@@ -161,6 +164,11 @@ public class AIManager
     {
         PlayerInfo player = gameState.current;
         List<InfoMove> moves = new List<InfoMove>();
+        if (gameState.mapType == Board.MapType.MAP_TUTORIAL && tutorialRoundShown < gameState.round)
+        {
+            tutorialRoundShown = gameState.round;
+            moves.AddRange(tutorialMessages(gameState.round));
+        }
         ConnectionToBuild connection = chooseConnection(gameState);
         List<BoardFieldHex> used = new List<BoardFieldHex>();
         if (connection != null)
@@ -188,6 +196,19 @@ public class AIManager
         }
         moves.Add(new InfoMove(InfoMove.MooveType.EndTurnBuild, 0, 0, 0));
         return moves;
+    }
+
+    /// <summary>The tutorial's messages for the round, from Resources/Tutorial.txt.</summary>
+    private static IEnumerable<InfoMove> tutorialMessages(int round)
+    {
+        foreach (string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Tutorial.txt")))
+        {
+            string[] words = line.Split(' ', 2);
+            if (words.Length == 2 && words[0] == round.ToString())
+            {
+                yield return new InfoMove(InfoMove.MooveType.TutorialTxt, 0, 0, 0) { txt = words[1] };
+            }
+        }
     }
 
     private static BoardFieldHex.CityColor commonestGoodsColor(GameState gameState)

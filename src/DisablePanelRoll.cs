@@ -1,5 +1,7 @@
+
 /// <summary>
-/// Tells whether a click went to the game screen's panels rather than to the map.
+/// Keeps the bottom panel and the map from reacting while the goods are being handled, and
+/// marks a press that a GUI element took, so it does not count as a tap on the map.
 /// </summary>
 public class DisablePanelRoll
 {
@@ -7,6 +9,6 @@ public class DisablePanelRoll
 
     public static bool checkFlag()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return GamePlay.onGui;
     }
 }

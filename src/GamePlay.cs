@@ -1,8 +1,12 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Runs the game screen from the main camera: buttons, tokens, animations and pop-ups of a game.
+/// Runs the game screen from the main camera. It lays out the board's view of the game, shows the
+/// canvas of each phase with its counters reset for the player to move, and lets AIHelp play
+/// every turn that is not a local person's (an AI's, a remote player's, or a logged move still to
+/// replay), one at a time. It prints each move and, at the end, the scores.
 /// </summary>
 public class GamePlay : MonoBehaviour
 {
@@ -11,19 +15,263 @@ public class GamePlay : MonoBehaviour
     public GameObject finishBtn;
     public static bool onGui;
 
+    public AIHelp aiHelp;
+    public GameObject loanCanvas;
+    public GameObject bidCanvas;
+    public GameObject actionCanvas;
+    public GameObject railPanel;
+    public GameObject upgradeButton;
+    public GameObject tracksLeftLabel;
+    public UIWidget itvpCanvas;
+    public GameObject goodsSlots;
+
+    /// <summary>How long AIHelp must stay idle after a move before the next turn is handed to it.</summary>
+    private const float aiSettleTime = 1f;
+
+    private int shownMoves = -1;
+    private int shownPlayer = -1;
+    private bool aiRunning;
+    private int aiMoves;
+    private float idleSince = -1f;
+    private int printedMoves;
+    private string moverName;
+    private int moverRound;
+    private bool endShown;
+
+    void Start()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        VectorMap.init(gameState.board);
+        InitGoods.init(gameState.board);
+        for (int i = 0; i < gameState.board.goodsSupplySpaces.Count; i++)
+        {
+            GameObject slot = NGUITools.AddChild(goodsSlots, Resources.Load("ListPrefab/Goods Slot", typeof(GameObject)) as GameObject);
+            slot.name = "GoodsSlot" + i.ToString("00");
+            for (int good = 0; good < gameState.board.goodsSupplySpaces[i].Count; good++)
+            {
+                slot.transform.Find("Goods" + good).GetComponent<UISprite>().spriteName = GoodsDragDetection.getSpriteName(gameState.board.goodsSupplySpaces[i][good]);
+            }
+        }
+        goodsSlots.GetComponent<UIGrid>().Reposition();
+        int rows = VectorMap.points.GetLength(0), columns = VectorMap.points.GetLength(1);
+        transform.position = new Vector3(VectorMap.points[rows / 2, columns / 2, 0], VectorMap.points[rows / 2, columns / 2, 1], transform.position.z);
+        printedMoves = gameState.log.Count;
+    }
+
+    void Update()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        printMoves(gameState);
+        if (gameState.gameEnded)
+        {
+            if (!endShown)
+            {
+                endShown = true;
+                showEnd(gameState);
+            }
+            return;
+        }
+        if (gameState.movesMade != shownMoves || gameState.currentPlayer != shownPlayer)
+        {
+            shownMoves = gameState.movesMade;
+            shownPlayer = gameState.currentPlayer;
+            moverName = gameState.current.name;
+            moverRound = gameState.round;
+            showPhase(gameState);
+        }
+        playAiTurn(gameState);
+    }
+
+    private void playAiTurn(GameState gameState)
+    {
+        bool replaying = gameState.notLoadedMoves != null && gameState.notLoadedMoves.Count > 0;
+        if (gameState.current.IsHumanAndLocal && !replaying && !aiRunning)
+        {
+            return;
+        }
+        if (!aiRunning)
+        {
+            aiRunning = true;
+            aiMoves = gameState.movesMade;
+            idleSince = -1f;
+            aiHelp.makeMove();
+        }
+        else if (gameState.movesMade != aiMoves && !aiHelp.IsMoveProceeding)
+        {
+            // A move has been made and AIHelp has let go of the buttons; its chain may still go on
+            // (a delivery is followed by the points choice), so it must stay idle a while.
+            if (idleSince < 0f)
+            {
+                idleSince = Time.time;
+            }
+            else if (Time.time - idleSince >= aiSettleTime)
+            {
+                aiRunning = false;
+            }
+        }
+        else
+        {
+            idleSince = -1f;
+        }
+    }
+
+    /// <summary>
+    /// Shows the phase's canvas, its counters reset, and enables its buttons for a local person.
+    /// </summary>
+    private void showPhase(GameState gameState)
+    {
+        GameState.GamePhase phase = gameState.gamePhase;
+        bool human = gameState.current.IsHumanAndLocal;
+        loanCanvas.SetActive(phase == GameState.GamePhase.PlayerOrder);
+        bidCanvas.SetActive(phase == GameState.GamePhase.Bid);
+        actionCanvas.SetActive(phase == GameState.GamePhase.SelectActionTiles);
+        railPanel.SetActive(phase == GameState.GamePhase.BuildTrack);
+        tracksLeftLabel.SetActive(phase == GameState.GamePhase.BuildTrack);
+        upgradeButton.SetActive(phase == GameState.GamePhase.MoveGoods);
+        finishBtn.SetActive(phase == GameState.GamePhase.BuildTrack || phase == GameState.GamePhase.MoveGoods);
+        finishBtn.GetComponent<UIButton>().isEnabled = human && !gameState.isChoosingIncomeOrPoints;
+        switch (phase)
+        {
+            case GameState.GamePhase.PlayerOrder:
+                setLabel("LoanCanvas/LoanTxt", "0");
+                setLabel("LoanCanvas/CoinTxt", "0");
+                enable("LoanCanvas/IncreaseArrow", human && gameState.maxCapitalToBuy(gameState.currentPlayer) > 0);
+                enable("LoanCanvas/DecreaseArrow", false);
+                enable("LoanCanvas/LoanBtn", human);
+                break;
+            case GameState.GamePhase.Bid:
+                setLabel("BidCanvas/BidTxt", Localization.Get("BidTxt"));
+                enable("BidCanvas/IncreaseArrow", human && gameState.current.avalibleMoney() >= gameState.currentBidMinimumLevel);
+                enable("BidCanvas/DecreaseArrow", false);
+                enable("BidCanvas/BidBtn", human);
+                enable("BidCanvas/PassBtn", human);
+                break;
+            case GameState.GamePhase.SelectActionTiles:
+                for (int card = 1; card <= 7; card++)
+                {
+                    enable("ActionCanvas/ActionCard" + card, human && gameState.isActionKeyFree((GameState.ActionKeyType)(card - 1)));
+                }
+                break;
+            case GameState.GamePhase.BuildTrack:
+                setLabel("TracksLeftBuildTxt", gameState.tracksLeft().ToString());
+                break;
+            case GameState.GamePhase.MoveGoods:
+                RefreshUpgradeLocomotiveButtonState();
+                break;
+        }
+        if (gameState.isChoosingIncomeOrPoints && itvpCanvas.alpha != 1f)
+        {
+            ShowITVP();
+        }
+        else if (!gameState.isChoosingIncomeOrPoints)
+        {
+            itvpCanvas.alpha = 0f;
+        }
+        enable("ITVPCanvas/VPBtn", human);
+        enable("ITVPCanvas/ITBtn", human);
+    }
+
+    private static void setLabel(string path, string text)
+    {
+        GameObject.Find(path).GetComponent<UILabel>().text = text;
+    }
+
+    private static void enable(string path, bool enabled)
+    {
+        GameObject.Find(path).GetComponent<UIButton>().isEnabled = enabled;
+    }
+
+    /// <summary>
+    /// Makes the move for the current player; a refused one is shown in a pop-up, with the reason,
+    /// to the person who tried it.
+    /// </summary>
+    public static ErrorBuildTrack applyMove(InfoMove move)
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        ErrorBuildTrack result = gameState.makeMove(move);
+        if (!result.isLegal && gameState.current.IsHumanAndLocal)
+        {
+            PopUpWindow.ShowPopUpErrorWindow(Localization.Get("MoveRefusedTitleKey"), result.message);
+        }
+        return result;
+    }
+
+    /// <summary>Handler of UpgradeLoco: the locomotive goes up a level instead of a delivery.</summary>
+    public void upgradeLocomotive()
+    {
+        InfoMove upgrade = new InfoMove(InfoMove.MooveType.MooveGoods, 0, 0, 0);
+        upgrade.specialBool = true;
+        if (applyMove(upgrade).isLegal)
+        {
+            applyMove(new InfoMove(InfoMove.MooveType.EndTurnMove, 0, 0, 0));
+        }
+    }
+
+    private void printMoves(GameState gameState)
+    {
+        for (; printedMoves < gameState.log.Count; printedMoves++)
+        {
+            InfoMove move = gameState.log[printedMoves];
+            string name = move.mooveType == InfoMove.MooveType.VPOrIncome ? gameState.playersOrderInfo[move.specialVal1].name : moverName;
+            Debug.Log("Round " + moverRound + ", " + name + ": " + describe(move));
+        }
+    }
+
+    private static string describe(InfoMove move)
+    {
+        string where = " at " + move.x + "," + move.y;
+        switch (move.mooveType)
+        {
+            case InfoMove.MooveType.Buy: return "takes " + move.val + " loans";
+            case InfoMove.MooveType.Bid: return move.val < 0 ? "passes" : "bids " + move.val;
+            case InfoMove.MooveType.SelectAction: return "takes " + (GameState.ActionKeyType)move.val;
+            case InfoMove.MooveType.Build: return "builds tile " + move.val + (move.specialBool ? "A" : "B") + " turned " + move.specialVal1 + where;
+            case InfoMove.MooveType.BuildUrbanization: return "builds a city" + where;
+            case InfoMove.MooveType.BuildCityGrowth: return "adds goods to the city" + where;
+            case InfoMove.MooveType.BuildBaronsToken: return "places a baron's token" + where;
+            case InfoMove.MooveType.MooveGoods: return move.specialBool ? "upgrades the locomotive" : "delivers a good from" + where.Substring(3) + " over " + move.directions.Count + " links";
+            case InfoMove.MooveType.VPOrIncome: return move.specialBool ? "takes victory points" : "takes income";
+            case InfoMove.MooveType.Bankrupt: return "goes bankrupt";
+            default: return move.mooveType.ToString();
+        }
+    }
+
+    private void showEnd(GameState gameState)
+    {
+        PlayerInfo winner = gameState.winner();
+        Debug.Log("Game over. Winner: " + winner.name);
+        foreach (PlayerInfo player in gameState.playersOrderInfo)
+        {
+            Debug.Log(player.name + ": " + player.victoryPoints + " victory points, " + player.moneyCount + " money, income " + player.incomeLevel + (player.isBankrupt ? ", bankrupt" : ""));
+        }
+        PopUpWindow.ShowPopUpWindow(Localization.Get("GameOverTitleKey"), winner.name);
+    }
+
+    /// <summary>Lays out the goods tokens of the new city.</summary>
     public void addTokens(BoardFieldHex hex, bool flag)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        InitGoods.goodsPositioning(InitGoods.goodsState[hex.townID], true, false);
     }
 
     public void alphaGrowthMarkered(GameObject growthMarker)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        StartCoroutine(fadeIn(growthMarker.transform.Find("CityGrowthMarkerImg").GetComponent<UnityEngine.UI.Image>()));
     }
 
+    private IEnumerator fadeIn(UnityEngine.UI.Image image)
+    {
+        for (float alpha = 0f; alpha < 1f; alpha += 0.1f)
+        {
+            image.color = new Color(1f, 1f, 1f, alpha);
+            yield return new WaitForSeconds(0.05f);
+        }
+        image.color = new Color(1f, 1f, 1f, 1f);
+    }
+
+    /// <summary>Money changes show at once, so there is never an animation to wait for.</summary>
     public bool considerMoneyAnimations(GameState gameState, int playerIndex)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return false;
     }
 
     /// <summary>
@@ -51,14 +299,25 @@ public class GamePlay : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// With the colour blind setting ("ColorBlindMode" 1), a new city shows its colour's number.
+    /// </summary>
     public void InsertColorBlindModeCityTokenIfNeeded(BoardFieldHex hex)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        if (PlayerPrefs.GetInt("ColorBlindMode", 0) == 1)
+        {
+            GameObject token = new GameObject("ColorBlindToken");
+            token.transform.parent = VectorMap.mappedRails[hex.indX, hex.indY].transform;
+            token.AddComponent<UILabel>().text = ((int)hex.cityColor + 1).ToString();
+        }
     }
 
+    /// <summary>A rail or city tile on the map canvas at the position.</summary>
     public static GameObject InstantiateRailHex(GameObject prefab, Vector3 position)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        GameObject rail = Instantiate(prefab, GameObject.Find("MapCanvas").transform) as GameObject;
+        rail.transform.position = position;
+        return rail;
     }
 
     public void OnUserDisconnected(object sender)
@@ -66,23 +325,33 @@ public class GamePlay : MonoBehaviour
         throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
     }
 
+    /// <summary>Tells everyone that the player has given up the game.</summary>
     public IEnumerator PlayerSurrendered(string playerName)
     {
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        PopUpWindow.ShowPopUpWindow(Localization.Get("PlayerSurrenderedTitleKey"), playerName);
+        yield return new WaitForSeconds(2f);
     }
 
     public void RefreshUpgradeLocomotiveButtonState()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        GameState gameState = GameStateSingleton.getInstance();
+        upgradeButton.GetComponent<UIButton>().isEnabled = gameState.current.IsHumanAndLocal && !gameState.isChoosingIncomeOrPoints
+            && gameState.current.locomotive < GameState.highestLocomotive;
     }
 
+    /// <summary>Shows the income or points choice, from the first player who earned points.</summary>
     public void ShowITVP()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        Setloan.currentPlayer = 0;
+        itvpCanvas.alpha = 1f;
     }
 
+    /// <summary>A baron's token on the city.</summary>
     public void ShowJustBuiltToken(BoardFieldHex hex)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        GameObject token = new GameObject("BaronsToken");
+        token.transform.parent = GameObject.Find("MapCanvas").transform;
+        token.transform.position = new Vector3(VectorMap.points[hex.indX, hex.indY, 0], VectorMap.points[hex.indX, hex.indY, 1], 0f);
+        token.AddComponent<UISprite>().spriteName = "barons_token";
     }
 }

@@ -51,7 +51,15 @@ public class GameState
     public int currentPlayer;
     public RailTail currentRailTail = new RailTail(0);
     public GamePhase gamePhase;
-    public bool IsMultiplayerGame;
+    /// <summary>
+    /// A game played in a room; a logged game counts as one while its moves replay, since they
+    /// come in as the room's moves do.
+    /// </summary>
+    public bool IsMultiplayerGame
+    {
+        get { return isRoomGame || (notLoadedMoves != null && notLoadedMoves.Count > 0); }
+        set { isRoomGame = value; }
+    }
     public bool IsMultiplayerTest;
     public List<InfoMove> notLoadedMoves;
     public PlayerInfo[] playersOrderInfo;
@@ -64,9 +72,12 @@ public class GameState
     public bool isBaseMode;
     public int round = 1;
     public bool gameEnded;
+    /// <summary>How many moves have been made, logged or not.</summary>
+    public int movesMade;
     /// <summary>The moves made, in order, while saveToLog was on.</summary>
     public List<InfoMove> log = new List<InfoMove>();
 
+    private bool isRoomGame;
     private List<int> actingOrder = new List<int>();
     private int acting;
     private List<int> bidders;
@@ -112,6 +123,7 @@ public class GameState
 
     private ErrorBuildTrack accept(InfoMove move)
     {
+        movesMade++;
         if (saveToLog)
         {
             log.Add(move);

@@ -1,27 +1,31 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps track of the goods token currently picked for a delivery.
+/// The goods token being moved, and where it was taken from.
 /// </summary>
 public class GoodsController
 {
+    private static GameObject good;
+    private static Vector3 goodPosition;
+
     public static void activateGood(GameObject good)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        GoodsController.good = good;
+        goodPosition = good.transform.position;
     }
 
     public static GameObject currentGood()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return good;
     }
 
     public static Vector3 currentGoodPosition()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return goodPosition;
     }
 
     public static void resetGood()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        good = null;
     }
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Where a goods token is dropped, and the goods colour a token's sprite name stands for.
+/// Where a goods token is put down, and the goods colour a token's sprite shows ("good_N" is
+/// colour N).
 /// </summary>
 public class GoodsDragDetection
 {
@@ -9,6 +10,16 @@ public class GoodsDragDetection
 
     public static BoardFieldHex.CityColor getColor(string spriteName)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        int color;
+        if (spriteName != null && spriteName.StartsWith("good_") && int.TryParse(spriteName.Substring(5), out color))
+        {
+            return (BoardFieldHex.CityColor)color;
+        }
+        return BoardFieldHex.CityColor.None;
+    }
+
+    public static string getSpriteName(BoardFieldHex.CityColor color)
+    {
+        return "good_" + (int)color;
     }
 }

@@ -1,9 +1,10 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// On a goods token: selecting it, the direction buttons for its path and its move along the
-/// track.
+/// On each goods token: picking it for a delivery, and carrying it along the path hex by hex.
+/// The statics hold the move in progress.
 /// </summary>
 public class GoodsSelected : MonoBehaviour
 {
@@ -15,23 +16,48 @@ public class GoodsSelected : MonoBehaviour
     public static float startTime;
     public static GameObject[] trackDirectionButtons;
 
+    /// <summary>The town (row, column) and good of the move in progress.</summary>
+    public static int movingRow, movingColumn, movingGood;
+
+    private const float speed = 10f;
+    private static readonly Vector3 normalScale = new Vector3(0.034f, 0.034f, 0.034f);
+
     public static void deactivateGoods(Transform goodTransform)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        goodTransform.localScale = normalScale;
     }
 
     public void goodSelected()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        throw new System.NotImplementedException("Game screen for a human player: loans, bids, action tiles, building by hand, delivering goods by tapping a city, income or points");
     }
 
+    /// <summary>Carries the token over every hex of the path; animatingAi clears when it arrives.</summary>
     public void moveCurrentPathAi(List<int> directions, List<RailDirectionController> railDirectionControllers)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        StartCoroutine(carry(railDirectionControllers));
     }
 
+    private IEnumerator carry(List<RailDirectionController> steps)
+    {
+        foreach (RailDirectionController step in steps)
+        {
+            Vector3 target = new Vector3(VectorMap.points[step.hex.indX, step.hex.indY, 0], VectorMap.points[step.hex.indX, step.hex.indY, 1], transform.position.z);
+            while (transform.position != target)
+            {
+                transform.position = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
+                yield return null;
+            }
+        }
+        animatingAi = false;
+    }
+
+    /// <summary>Starts a move of good goodIndex from the town at column indY, row indX.</summary>
     public static void setMovement(int indY, int indX, int goodIndex, Transform goodTransform)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        movingColumn = indY;
+        movingRow = indX;
+        movingGood = goodIndex;
+        revertGoodsPos = new List<List<Vector3[]>>();
     }
 }

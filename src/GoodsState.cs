@@ -1,22 +1,33 @@
 using UnityEngine;
 
 /// <summary>
-/// One goods token of a town: its object and its position in the town's list.
+/// One goods token on the map: its object and its place among its town's goods, which is its
+/// index in the town's list, as the town's goods on the board.
 /// </summary>
 public class GoodsState
 {
+    private GameObject sprite;
+
+    private int position;
+
+    public GoodsState(GameObject sprite, int position)
+    {
+        this.sprite = sprite;
+        this.position = position;
+    }
+
     public int getPosition()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return position;
     }
 
     public GameObject getSprite()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        return sprite;
     }
 
     public void setPosition(int position)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        this.position = position;
     }
 }

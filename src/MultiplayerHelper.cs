@@ -161,9 +161,17 @@ public class MultiplayerHelper
         throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
     }
 
+    /// <summary>
+    /// Sends a local player's goods move to the room; nothing to send outside a room, as when a
+    /// logged game replays.
+    /// </summary>
     public void MoveGoods(InfoMove infoMove)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        if (!IsConnectedAndInRoom)
+        {
+            return;
+        }
+        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
     }
 
     public void RefreashOpenSavedRoomsList()

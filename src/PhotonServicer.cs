@@ -1,7 +1,8 @@
+
 /// <summary>
-/// Services the online connection at a fixed interval, the interval the AI's wait loops also use.
+/// How often the waiting loops look again for a move that has come from the room.
 /// </summary>
 public class PhotonServicer
 {
-    public static float ServiceTimeInterval;
+    public static float ServiceTimeInterval = 0.1f;
 }

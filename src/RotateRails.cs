@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// On a rail or city tile being placed: turns it, animates its building and its cost, and updates
-/// the tracks-left text.
+/// On a rail or city tile being placed: shows the land's coin while the tile is set down, then
+/// the money for the tile being paid. A player's tile is turned and confirmed by hand; an AI's
+/// (bot) is placed as planned.
 /// </summary>
 public class RotateRails : MonoBehaviour
 {
@@ -12,18 +13,40 @@ public class RotateRails : MonoBehaviour
     public bool bot;
     public bool handled;
 
+    private const float animationTime = 0.3f;
+
+    /// <summary>
+    /// Blocks the tile while the land's coin is shown on the hex; land without extra cost shows none.
+    /// </summary>
     public IEnumerator animateCoin(int indY, int indX, BoardFieldHex.LandType landType)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        blockMove = true;
+        if (landType != BoardFieldHex.LandType.Plain)
+        {
+            yield return new WaitForSeconds(animationTime);
+        }
+        blockMove = false;
     }
 
+    /// <summary>
+    /// Shows the cost (a negative amount) being paid; animatingTrack holds until it is shown.
+    /// </summary>
     public void BuildTrackAnimate(GameState gameState, int cost)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        animatingTrack = true;
+        StartCoroutine(showCost(cost));
     }
 
+    private IEnumerator showCost(int cost)
+    {
+        yield return new WaitForSeconds(animationTime);
+        animatingTrack = false;
+    }
+
+    /// <summary>
+    /// The tiles of every kind are unlimited, so there is no count of a kind left to lower.
+    /// </summary>
     public static void updateTracksLeftTxt(bool flag)
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
     }
 }

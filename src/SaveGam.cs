@@ -29,6 +29,15 @@ public class SaveGam : MonoBehaviour
     }
 
     /// <summary>
+    /// Starts a game of this setup on the game screen.
+    /// </summary>
+    public void startGame()
+    {
+        GameStateSingleton.newGame(players, mapType, baseModeTutorialSelected);
+        Application.LoadLevel("CameraStaging");
+    }
+
+    /// <summary>
     /// Closes the pawn choice panel.
     /// </summary>
     public void selectedPawnCanvas()

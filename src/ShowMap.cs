@@ -1,28 +1,35 @@
 using UnityEngine;
 
 /// <summary>
-/// The map window of the game screen, which can be minimized and restored.
+/// The map window, which a player may minimize to look at the board behind the game's canvases.
 /// </summary>
 public class ShowMap : MonoBehaviour
 {
+    public GameObject mapWindow;
+
     public static ShowMap ShowMapInstance
     {
-        get
-        {
-            throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
-        }
+        get;
+        private set;
     }
 
     public bool IsWindowMinimized
     {
-        get
-        {
-            throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
-        }
+        get;
+        private set;
+    }
+
+    void Awake()
+    {
+        ShowMapInstance = this;
     }
 
     public void toggleMap()
     {
-        throw new System.NotImplementedException("Game screen: a game starts from the setup and AI players play it to the end by pressing its buttons; a saved log replays");
+        IsWindowMinimized = !IsWindowMinimized;
+        if (mapWindow != null)
+        {
+            mapWindow.SetActive(!IsWindowMinimized);
+        }
     }
 }

@@ -19,17 +19,6 @@ public class MenuTests
 
     private static string Sprite(string path) { return GameObject.Find(path).GetComponent<UISprite>().spriteName; }
 
-    private static string Output(params string[] commands)
-    {
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        foreach (string command in commands)
-            Example.Run(command);
-        Console.SetOut(console);
-        return output.ToString();
-    }
-
     [Fact]
     public void PlayerSlotsStayWithinTheMapsRange()
     {
@@ -113,13 +102,13 @@ public class MenuTests
         try
         {
             Example.Start("menu");
-            string shown = Output("frames 3");
+            string shown = Commands.Output("frames 3");
             Assert.Contains("[pop-up] WHAT'S NEW IN 3.0", shown);
             Assert.Contains("[pop-up] NEWS | A new map | SHOW", shown);
             Assert.Equal("200", PlayerPrefs.GetString("timestamp"));
 
             Application.LoadLevel("PlayerStaging");
-            Assert.DoesNotContain("[pop-up]", Output("frames 4"));
+            Assert.DoesNotContain("[pop-up]", Commands.Output("frames 4"));
         }
         finally
         {
@@ -145,7 +134,7 @@ public class MenuTests
     [Fact]
     public void MapThatMustBeBoughtOpensTheStoreUntilTheStoreReportsItPaid()
     {
-        string shown = Output("click SelectMapCanvas/Maps/Carcassonne");
+        string shown = Commands.Output("click SelectMapCanvas/Maps/Carcassonne");
         Assert.Contains("OpenURL: " + PlatformVerifier.GetAppStoreURL(), shown);
         Assert.Equal(Board.MapType.MAP_000_USA, Setup.mapType);
 

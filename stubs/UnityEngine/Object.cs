@@ -70,6 +70,11 @@ namespace UnityEngine
             return Instantiate(original, null);
         }
 
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Instantiate(original, parent, null);
+        }
+
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Instantiate(original, null, position);

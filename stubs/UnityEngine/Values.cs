@@ -110,6 +110,10 @@ namespace UnityEngine
     {
         public static int Min(int a, int b) { return a < b ? a : b; }
 
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
         public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
