@@ -85,8 +85,8 @@ public static class Example
 
     /// <summary>
     /// Runs one command: click PATH, key KEYCODE (pressed for one frame), frames N, seconds S,
-    /// print PATH, tap ROW COLUMN (a tap on that hex of the map), savelog FILE (the game's move
-    /// log), quit. Returns false when the program
+    /// print PATH, tap ROW COLUMN (a tap on that hex of the map), state (the game's phase and
+    /// players as its labels show them), savelog FILE (the game's move log), quit. Returns false when the program
     /// should end.
     /// </summary>
     public static bool Run(string line)
@@ -118,6 +118,14 @@ public static class Example
             case "tap":
                 int[] hex = arg.Split(' ').Select(int.Parse).ToArray();
                 Host.Tap(ScreenPointOfHex(hex[0], hex[1]), GameObject.Find("UI Root"));
+                break;
+            case "state":
+                Console.WriteLine(GameObject.Find("PhaseTxt").GetComponent<UILabel>().text);
+                foreach (Transform player in GameObject.Find("Players").transform)
+                {
+                    if (player.GetComponent<UILabel>().text != "")
+                        Console.WriteLine("  " + player.GetComponent<UILabel>().text);
+                }
                 break;
             case "savelog":
                 File.WriteAllText(arg, GameStateSingleton.saveGameToLog());

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The finish turn button: it ends a build turn, or in the goods phase asks whether to pass
-/// (FinishMove/YesBtn passes). The statics hold the points of the last delivery and the pawns on
+/// The finish turn button: it ends a build turn, or in the goods phase delivers the good along the
+/// path chosen, or without one asks whether to pass (FinishMove/YesBtn passes). The statics hold the points of the last delivery and the pawns on
 /// the map.
 /// </summary>
 public class FinishTurn : MonoBehaviour
@@ -33,6 +33,10 @@ public class FinishTurn : MonoBehaviour
         if (gameState.gamePhase == GameState.GamePhase.BuildTrack && !botPass)
         {
             GamePlay.applyMove(new InfoMove(InfoMove.MooveType.EndTurnBuild, 0, 0, 0));
+        }
+        else if (gameState.gamePhase == GameState.GamePhase.MoveGoods && gameState.currentPath.vertexes.Count > 1)
+        {
+            Camera.main.GetComponent<GamePlay>().deliverGood();
         }
         else if (gameState.gamePhase == GameState.GamePhase.MoveGoods)
         {

@@ -24,6 +24,9 @@ public class GamePlay : MonoBehaviour
     public GameObject tracksLeftLabel;
     public UIWidget itvpCanvas;
     public GameObject goodsSlots;
+    public GameObject[] directionButtons;
+    public UILabel phaseLabel;
+    public UILabel[] playerLabels;
 
     /// <summary>How long AIHelp must stay idle after a move before the next turn is handed to it.</summary>
     private const float aiSettleTime = 1f;
@@ -37,10 +40,13 @@ public class GamePlay : MonoBehaviour
     private string moverName;
     private int moverRound;
     private bool endShown;
+    private int panelRestoreFrames;
+    private int panelTurn = -1;
 
     void Start()
     {
         GameState gameState = GameStateSingleton.getInstance();
+        GoodsSelected.trackDirectionButtons = directionButtons;
         VectorMap.init(gameState.board);
         InitGoods.init(gameState.board);
         for (int i = 0; i < gameState.board.goodsSupplySpaces.Count; i++)
@@ -79,6 +85,11 @@ public class GamePlay : MonoBehaviour
             moverRound = gameState.round;
             showPhase(gameState);
         }
+        if (panelRestoreFrames > 0 && --panelRestoreFrames == 0)
+        {
+            restoreRailPanel(gameState.current.bottomTrackCanvas);
+        }
+        placeHeldRail(gameState);
         playAiTurn(gameState);
     }
 
@@ -130,6 +141,13 @@ public class GamePlay : MonoBehaviour
         upgradeButton.SetActive(phase == GameState.GamePhase.MoveGoods);
         finishBtn.SetActive(phase == GameState.GamePhase.BuildTrack || phase == GameState.GamePhase.MoveGoods);
         finishBtn.GetComponent<UIButton>().isEnabled = human && !gameState.isChoosingIncomeOrPoints;
+        phaseLabel.text = "Round " + gameState.round + ", " + phase + ": " + gameState.current.name + (gameState.isChoosingIncomeOrPoints ? " chooses income or points" : "");
+        for (int i = 0; i < playerLabels.Length; i++)
+        {
+            PlayerInfo player = i < gameState.playersOrderInfo.Length ? gameState.playersOrderInfo[i] : null;
+            playerLabels[i].text = player == null ? "" : player.name + ": money " + player.moneyCount + ", income " + player.incomeLevel
+                + ", points " + player.victoryPoints + ", locomotive " + player.locomotive + (player.isBankrupt ? ", bankrupt" : "");
+        }
         switch (phase)
         {
             case GameState.GamePhase.PlayerOrder:
@@ -151,9 +169,17 @@ public class GamePlay : MonoBehaviour
                 {
                     enable("ActionCanvas/ActionCard" + card, human && gameState.isActionKeyFree((GameState.ActionKeyType)(card - 1)));
                 }
+                Setloan.actionCardSelected = 0;
+                enable("ActionCanvas/TakeBtn", human);
+                enable("ActionCanvas/TakePassBtn", human);
                 break;
             case GameState.GamePhase.BuildTrack:
                 setLabel("TracksLeftBuildTxt", gameState.tracksLeft().ToString());
+                if (human && gameState.round * 10 + gameState.currentPlayer != panelTurn)
+                {
+                    panelTurn = gameState.round * 10 + gameState.currentPlayer;
+                    panelRestoreFrames = 2;
+                }
                 break;
             case GameState.GamePhase.MoveGoods:
                 RefreshUpgradeLocomotiveButtonState();
@@ -167,8 +193,8 @@ public class GamePlay : MonoBehaviour
         {
             itvpCanvas.alpha = 0f;
         }
-        enable("ITVPCanvas/VPBtn", human);
-        enable("ITVPCanvas/ITBtn", human);
+        enable("ITVPCanvas/VPBtn", human && gameState.isChoosingIncomeOrPoints);
+        enable("ITVPCanvas/ITBtn", human && gameState.isChoosingIncomeOrPoints);
     }
 
     private static void setLabel(string path, string text)
@@ -194,6 +220,166 @@ public class GamePlay : MonoBehaviour
             PopUpWindow.ShowPopUpErrorWindow(Localization.Get("MoveRefusedTitleKey"), result.message);
         }
         return result;
+    }
+
+    /// <summary>
+    /// Shows the bottom panel as the player left it: slid away, or on the track or the city tab.
+    /// </summary>
+    private void restoreRailPanel(PlayerInfo.BottomTrackCanvas remembered)
+    {
+        RailPanel panel = railPanel.GetComponent<RailPanel>();
+        panel.forced = true;
+        if (panel.hidden != (remembered == PlayerInfo.BottomTrackCanvas.None))
+        {
+            panel.showBottomTracks();
+        }
+        if (remembered == PlayerInfo.BottomTrackCanvas.Cities)
+        {
+            panel.showCities();
+        }
+        else if (remembered == PlayerInfo.BottomTrackCanvas.Rails)
+        {
+            panel.showTracks();
+        }
+        panel.forced = false;
+    }
+
+    private RotateRails heldRail()
+    {
+        GameObject track = TrackController.getCurrentTrack();
+        return track == null ? null : track.GetComponentInChildren<RotateRails>();
+    }
+
+    /// <summary>
+    /// Handler of the bottom panel's rail items, each named as its prefab: the player takes that
+    /// tile in hand, to put it on a hex, turn it and build it or take it back.
+    /// </summary>
+    public void pickRail()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        RailTail.Side side;
+        int index = RailTail.findPrefab(UICamera.hoveredObject.name, out side);
+        if (gameState.gamePhase != GameState.GamePhase.BuildTrack || !gameState.current.IsHumanAndLocal || UIDragDropItem.disabled || index < 0)
+        {
+            return;
+        }
+        GameObject rail = InstantiateRailHex(Resources.Load("RailPrefab/" + UICamera.hoveredObject.name) as GameObject, new Vector3(-50, -50, 0));
+        RotateRails rotateRails = rail.GetComponentInChildren<RotateRails>();
+        rotateRails.handled = true;
+        rotateRails.railIndex = index;
+        rotateRails.sideA = side == RailTail.Side.A;
+        TrackController.setCurrentTrack(rail);
+        UIDragDropItem.disabled = true;
+        UIDragDropItem.itemActive = true;
+        onGui = true;
+        finishBtn.GetComponent<UIButton>().isEnabled = false;
+    }
+
+    /// <summary>A tap on the map puts the tile in hand on that hex.</summary>
+    private void placeHeldRail(GameState gameState)
+    {
+        RotateRails rail = heldRail();
+        if (rail == null || !Input.GetMouseButtonUp(0) || UICamera.hoveredObject == null || UICamera.hoveredObject.name != "UI Root")
+        {
+            return;
+        }
+        Vector3 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        int column = VectorMap.findX(point.x);
+        int row = VectorMap.findY(point.y, column);
+        if (gameState.board.getBoardFieldHex(row, column) != null)
+        {
+            rail.row = row;
+            rail.column = column;
+            TrackController.getCurrentTrack().transform.position = new Vector3(VectorMap.points[row, column, 0], VectorMap.points[row, column, 1], 0f);
+        }
+    }
+
+    /// <summary>Handler of RotateBtn: turns the tile in hand.</summary>
+    public void rotateRail()
+    {
+        if (heldRail() != null)
+        {
+            heldRail().turn();
+        }
+    }
+
+    /// <summary>Handler of BuildBtn: builds the tile in hand where it lies, or says why not.</summary>
+    public void confirmRail()
+    {
+        RotateRails rail = heldRail();
+        if (rail == null || rail.row < 0)
+        {
+            return;
+        }
+        InfoMove move = new InfoMove(InfoMove.MooveType.Build, rail.railIndex, rail.row, rail.column);
+        move.specialVal1 = rail.rotation;
+        move.specialBool = rail.sideA;
+        if (applyMove(move).isLegal)
+        {
+            if (VectorMap.mappedRails[rail.row, rail.column] != null)
+            {
+                Destroy(VectorMap.mappedRails[rail.row, rail.column]);
+            }
+            VectorMap.mappedRails[rail.row, rail.column] = TrackController.getCurrentTrack();
+            Destroy(rail);
+            TrackController.setCurrentTrack(null);
+            UIDragDropItem.disabled = false;
+            UIDragDropItem.itemActive = false;
+            onGui = false;
+        }
+    }
+
+    /// <summary>
+    /// Handler of the six direction buttons (Dir0 to Dir5): the good in hand goes on along the
+    /// link that leaves its town that way.
+    /// </summary>
+    public void directionClicked()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        PathForMoveGoods path = gameState.currentPath;
+        int towns = path.vertexes.Count;
+        gameState.moveGoodes_addDirectionToCurrentPath(UICamera.hoveredObject.name[3] - '0');
+        if (path.vertexes.Count == towns || GoodsController.currentGood() == null)
+        {
+            return;
+        }
+        List<Vector3> steps = new List<Vector3>();
+        foreach (RailDirectionController step in new PathForMoveGoods { vertexes = path.vertexes.GetRange(towns - 1, 2), directions = path.directions.GetRange(towns - 1, 1) }.getRailDirectionControllersList(gameState))
+        {
+            steps.Add(new Vector3(VectorMap.points[step.hex.indX, step.hex.indY, 0], VectorMap.points[step.hex.indX, step.hex.indY, 1], 0f));
+        }
+        steps.Insert(0, GoodsController.currentGood().transform.position);
+        GoodsSelected.revertGoodsPos.Add(new List<Vector3[]> { steps.ToArray() });
+        GoodsController.currentGood().transform.position = steps[steps.Count - 1];
+        finishBtn.GetComponent<UIButton>().isEnabled = true;
+    }
+
+    /// <summary>Handler of the cancel button: the good goes back to its town.</summary>
+    public void cancelGoodsMove()
+    {
+        GetComponent<GoodsPlaceOnClick>().canceled = true;
+    }
+
+    /// <summary>
+    /// Delivers the good in hand along its path; the map then lets go of the town. A refused
+    /// delivery says why.
+    /// </summary>
+    public void deliverGood()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        GameObject good = GoodsController.currentGood();
+        int townID = gameState.currentPath.vertexes[0].hex.townID;
+        ErrorBuildTrack result = gameState.moveGoods(gameState.currentPlayer, gameState.currentPath);
+        if (!result.isLegal)
+        {
+            PopUpWindow.ShowPopUpErrorWindow(Localization.Get("MoveRefusedTitleKey"), result.message);
+            return;
+        }
+        GoodsPlaceOnClick.removeRefAi(good, townID);
+        Destroy(good);
+        GoodsController.resetGood();
+        gameState.finishMoveSupplies(gameState.currentPlayer);
+        cancelGoodsMove();
     }
 
     /// <summary>Handler of UpgradeLoco: the locomotive goes up a level instead of a delivery.</summary>
@@ -238,6 +424,11 @@ public class GamePlay : MonoBehaviour
 
     private void showEnd(GameState gameState)
     {
+        foreach (GameObject canvas in new[] { loanCanvas, bidCanvas, actionCanvas, railPanel, upgradeButton, tracksLeftLabel, finishBtn })
+        {
+            canvas.SetActive(false);
+        }
+        itvpCanvas.alpha = 0f;
         PlayerInfo winner = gameState.winner();
         Debug.Log("Game over. Winner: " + winner.name);
         foreach (PlayerInfo player in gameState.playersOrderInfo)

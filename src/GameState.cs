@@ -471,7 +471,7 @@ public class GameState
         {
             return refuse(ErrorBuildTrack.ErrorBuildTrackType.Else, "It is not the time to take an action tile.");
         }
-        if (!isActionKeyFree(key))
+        if (key < ActionKeyType.FirstMove || key > ActionKeyType.PassTurnOrder || !isActionKeyFree(key))
         {
             return refuse(ErrorBuildTrack.ErrorBuildTrackType.Else, "That tile is already taken.");
         }

@@ -27,9 +27,36 @@ public class GoodsSelected : MonoBehaviour
         goodTransform.localScale = normalScale;
     }
 
+    /// <summary>
+    /// A player picks this token: a new path starts with its good, and the direction buttons then
+    /// take it from town to town.
+    /// </summary>
     public void goodSelected()
     {
-        throw new System.NotImplementedException("Game screen for a human player: loans, bids, action tiles, building by hand, delivering goods by tapping a city, income or points");
+        GameState gameState = GameStateSingleton.getInstance();
+        for (int townID = 0; townID < InitGoods.goodsState.Count; townID++)
+        {
+            int index = InitGoods.goodsState[townID].FindIndex(good => good.getSprite() == gameObject);
+            if (index >= 0 && gameState.current.IsHumanAndLocal)
+            {
+                BoardFieldHex town = gameState.board.towns[townID];
+                gameState.moveGoodes_startAgain();
+                gameState.moveGoodes_selectGoodToMove(town.indX, town.indY, index);
+                GoodsController.activateGood(gameObject);
+                setMovement(town.indY, town.indX, index, transform);
+                isActive = true;
+                startTime = Time.time;
+                Camera.main.GetComponent<GamePlay>().finishBtn.GetComponent<UIButton>().isEnabled = true;
+            }
+        }
+    }
+
+    void OnClick()
+    {
+        if (GetComponent<UnityEngine.UI.Button>().interactable)
+        {
+            goodSelected();
+        }
     }
 
     /// <summary>Carries the token over every hex of the path; animatingAi clears when it arrives.</summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The goods tokens on the map, a list for each town by townID in the order of the town's goods.
+/// A token is named after its town and colour, e.g. "TorontoGood2".
 /// </summary>
 public class InitGoods
 {
@@ -30,6 +31,7 @@ public class InitGoods
     {
         GameObject token = Object.Instantiate(Resources.Load("ListPrefab/Good"), GameObject.Find("MapCanvas").transform) as GameObject;
         token.GetComponent<UISprite>().spriteName = GoodsDragDetection.getSpriteName(color);
+        token.name = board.towns[townID].cityName + "Good" + (int)color;
         goodsState[townID].Add(new GoodsState(token, goodsState[townID].Count));
     }
 

@@ -46,6 +46,22 @@ public class RailTail
         isVillage2 = sideName(Side.B).StartsWith("T");
     }
 
+    /// <summary>The tile kind shown by a rail prefab, e.g. "22-21" is kind 0 turned to side B; -1 if none.</summary>
+    public static int findPrefab(string prefabName, out Side side)
+    {
+        for (int i = 0; i < tileNames.Length; i++)
+        {
+            string[] sides = tileNames[i].Split('-');
+            side = tileNames[i] == prefabName ? Side.A : Side.B;
+            if (tileNames[i] == prefabName || (sides.Length == 2 && sides[1] + "-" + sides[0] == prefabName))
+            {
+                return i;
+            }
+        }
+        side = Side.A;
+        return -1;
+    }
+
     public bool isVillage(Side side)
     {
         return sideName(side).StartsWith("T");

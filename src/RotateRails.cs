@@ -13,6 +13,13 @@ public class RotateRails : MonoBehaviour
     public bool bot;
     public bool handled;
 
+    /// <summary>The tile held by a player: its kind, side, turn and the hex it is put on (row -1 for none yet).</summary>
+    public int railIndex;
+    public bool sideA;
+    public int rotation;
+    public int row = -1;
+    public int column;
+
     private const float animationTime = 0.3f;
 
     /// <summary>
@@ -41,6 +48,13 @@ public class RotateRails : MonoBehaviour
     {
         yield return new WaitForSeconds(animationTime);
         animatingTrack = false;
+    }
+
+    /// <summary>Turns the held tile one step (60 degrees) clockwise.</summary>
+    public void turn()
+    {
+        rotation = (rotation + 1) % 6;
+        transform.eulerAngles = new Vector3(0, 0, (360 - 60 * rotation) % 360);
     }
 
     /// <summary>

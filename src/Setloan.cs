@@ -29,7 +29,7 @@ public class Setloan : MonoBehaviour
                 int value;
                 move = new InfoMove(InfoMove.MooveType.Bid, bid == Localization.Get("PassTxt") ? -1 : int.TryParse(bid, out value) ? value : 0, 0, 0);
                 break;
-            case GameState.GamePhase.SelectActionTiles:
+            case GameState.GamePhase.SelectActionTiles when actionCardSelected >= 1:
                 move = new InfoMove(InfoMove.MooveType.SelectAction, actionCardSelected - 1 + (takeAsPass && actionCardSelected >= 5 ? 3 : 0), 0, 0);
                 break;
             case GameState.GamePhase.MoveGoods:
@@ -43,6 +43,15 @@ public class Setloan : MonoBehaviour
         if (move != null)
         {
             GamePlay.applyMove(move);
+        }
+    }
+
+    /// <summary>Handler of the action cards: the card clicked, ActionCard1 to ActionCard7, is chosen.</summary>
+    public void selectActionCard()
+    {
+        if (UICamera.hoveredObject != null && UICamera.hoveredObject.name.StartsWith("ActionCard"))
+        {
+            actionCardSelected = int.Parse(UICamera.hoveredObject.name.Substring("ActionCard".Length));
         }
     }
 
