@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -85,6 +86,7 @@ public static class Example
 
     /// <summary>
     /// Runs one command: click PATH, key KEYCODE (pressed for one frame), frames N, seconds S,
+    /// wait S (frames for S seconds of real time, for answers from the server),
     /// print PATH, tap ROW COLUMN (a tap on that hex of the map), state (the game's phase and
     /// players as its labels show them), savelog FILE (the game's move log), quit. Returns false when the program
     /// should end.
@@ -112,6 +114,10 @@ public static class Example
             case "seconds":
                 Host.Seconds(float.Parse(arg, CultureInfo.InvariantCulture));
                 break;
+            case "wait":
+                for (DateTime end = DateTime.Now.AddSeconds(double.Parse(arg, CultureInfo.InvariantCulture)); DateTime.Now < end; Thread.Sleep(30))
+                    Host.Frames(1);
+                break;
             case "print":
                 Console.WriteLine(Describe(arg));
                 break;
@@ -120,6 +126,11 @@ public static class Example
                 Host.Tap(ScreenPointOfHex(hex[0], hex[1]), GameObject.Find("UI Root"));
                 break;
             case "state":
+                if (GameObject.Find("PhaseTxt") == null)
+                {
+                    Console.WriteLine("No game is on the screen.");
+                    break;
+                }
                 Console.WriteLine(GameObject.Find("PhaseTxt").GetComponent<UILabel>().text);
                 foreach (Transform player in GameObject.Find("Players").transform)
                 {
@@ -169,6 +180,8 @@ public static class Example
         string text = path + ": " + (go.activeInHierarchy ? "active" : "inactive") + ", position " + go.transform.position;
         if (go.GetComponent<UILabel>() != null)
             text += ", label \"" + go.GetComponent<UILabel>().text + "\"";
+        if (go.GetComponent<UnityEngine.UI.Text>() != null)
+            text += ", text \"" + go.GetComponent<UnityEngine.UI.Text>().text + "\"";
         if (go.GetComponent<UISprite>() != null)
             text += ", sprite " + go.GetComponent<UISprite>().spriteName;
         return text;

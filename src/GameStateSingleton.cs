@@ -94,8 +94,32 @@ public class GameStateSingleton
         }
     }
 
+    /// <summary>
+    /// Starts the game of the room the player is in: its map and rules, its players in the order
+    /// they came, each with the pawn colour taken (or the first one left), numbered by the room.
+    /// </summary>
     public static void LoadGameFromRoom(bool flag)
     {
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        MultiplayerHelper helper = MultiplayerHelper.MultiplayerHelperInstance;
+        List<MultiplayerHelper.MultiplayerPlayerInfo> members = helper.GetMultiplayerPlayersInfoList();
+        List<PlayerInfo.PlayerColor> free = Enumerable.Range(1, 6).Select(c => (PlayerInfo.PlayerColor)c).Where(c => !members.Any(m => m.PlayerPawnColor == c)).ToList();
+        List<PlayerSetupList> players = new List<PlayerSetupList>();
+        foreach (MultiplayerHelper.MultiplayerPlayerInfo member in members)
+        {
+            PlayerInfo.PlayerColor color = member.PlayerPawnColor;
+            if (color == PlayerInfo.PlayerColor.None)
+            {
+                color = free[0];
+                free.RemoveAt(0);
+            }
+            players.Add(new PlayerSetupList(member.Nickname, false, color));
+        }
+        GameState game = newGame(players, helper.GetMapTypeOfCurrentGame(), helper.HasCurrentGameBaseRules());
+        for (int i = 0; i < members.Count; i++)
+        {
+            game.playersOrderInfo[i].playerNumber = members[i].ActorNumber;
+            game.playersOrderInfo[i].isLocal = members[i].IsLocal;
+        }
+        game.IsMultiplayerGame = true;
     }
 }

@@ -1,13 +1,21 @@
 using System.Collections.Generic;
+using System.Linq;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.LoadBalancing;
+using UnityEngine;
 
 /// <summary>
-/// The one entry point of online play: sign-in, rooms, the local player's moves and the events
-/// that bring the other players' moves and room changes.
+/// The one entry point of online play, over SteamPhotonGameClient: sign-in, the game lists, rooms
+/// with their players (ready, pawn colour), the start of the game, and the events that bring the
+/// room's changes and the other players' moves. It lives on its own object that stays across
+/// scenes and services the client every frame. Room properties: n name, m map, v basic rules,
+/// p password, MaxPlayers, s started; player properties: r ready, c pawn colour.
 /// </summary>
-public class MultiplayerHelper
+public class MultiplayerHelper : MonoBehaviour
 {
     public class MultiplayerPlayerInfo
     {
+        public int ActorNumber;
         public bool IsLocal;
         public string Nickname;
         public PlayerInfo.PlayerColor PlayerPawnColor;
@@ -26,6 +34,7 @@ public class MultiplayerHelper
     public delegate void OnOtherPlayerSurrenderHandler(object sender, int playersOrderInfoIndex);
     public delegate void OnOtherPlayerTookLoanHandler(object sender, int playerNumber, int loanLevel);
     public delegate void OnSendAccountRecoveryEmailResultRecivedHandler(object sender, bool success, string errorMessage);
+    public delegate void OnDisconnectedHandler(object sender);
 
     public event OnCreateOrJoinToRoomFailedHandler OnCreateOrJoinToRoomFailed;
     public event OnGamesListRecivedHandler OnGamesListRecived;
@@ -41,10 +50,19 @@ public class MultiplayerHelper
     public event OnOtherPlayerSurrenderHandler OnOtherPlayerSurrender;
     public event OnOtherPlayerTookLoanHandler OnOtherPlayerTookLoan;
     public event OnSendAccountRecoveryEmailResultRecivedHandler OnSendAccountRecoveryEmailResultRecived;
+    /// <summary>The connection could not be made or was lost.</summary>
+    public event OnDisconnectedHandler OnDisconnected;
 
     private static MultiplayerHelper multiplayerHelperInstance;
 
     private SteamPhotonGameClient client;
+    private string user;
+    private string secret;
+    private bool signedIn;
+    private string lastRoomName;
+    private bool gameStartedRaised;
+    private System.Action<bool, string> onRenewed;
+    private bool rejoinOnRenew;
 
     public static MultiplayerHelper MultiplayerHelperInstance
     {
@@ -52,7 +70,9 @@ public class MultiplayerHelper
         {
             if (multiplayerHelperInstance == null)
             {
-                multiplayerHelperInstance = new MultiplayerHelper();
+                GameObject helperObject = new GameObject("MultiplayerHelper");
+                multiplayerHelperInstance = helperObject.AddComponent<MultiplayerHelper>();
+                DontDestroyOnLoad(helperObject);
             }
             return multiplayerHelperInstance;
         }
@@ -63,102 +83,264 @@ public class MultiplayerHelper
         get { return multiplayerHelperInstance != null; }
     }
 
-    public bool IsConnectedAndInRoom
+    void Update()
     {
-        get { return client != null && client.CurrentRoom != null; }
-    }
-
-    public bool IsLocalPlayerRoomOwner
-    {
-        get
+        if (client == null)
         {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            return;
+        }
+        client.Service();
+        // Once signed in, the game lists are asked for, and a renewed session goes back to its room.
+        if (!signedIn && client.LocalPlayer.UserId != null)
+        {
+            signedIn = true;
+            RefreashSavedRoomsList();
+            if (onRenewed != null && !(rejoinOnRenew && lastRoomName != null && JoinToRoom(lastRoomName)))
+            {
+                finishRenewal(true, null);
+            }
         }
     }
 
-    public bool CanGameBeStartedByLocalPlayer()
+    private Room room
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        get { return client == null ? null : client.CurrentRoom; }
     }
 
+    public bool IsConnectedAndInRoom
+    {
+        get { return room != null && client.IsConnected; }
+    }
+
+    /// <summary>The owner is the active player who has been in the room longest.</summary>
+    public bool IsLocalPlayerRoomOwner
+    {
+        get { return IsConnectedAndInRoom && room.Players.Values.Where(p => !p.IsInactive).Min(p => p.ID) == client.LocalPlayer.ID; }
+    }
+
+    /// <summary>The owner may start once every active player is ready.</summary>
+    public bool CanGameBeStartedByLocalPlayer()
+    {
+        if (!IsLocalPlayerRoomOwner || IsGameStarted())
+        {
+            return false;
+        }
+        return room.Players.Values.Where(p => !p.IsInactive).All(p => Equals(p.CustomProperties["r"], true));
+    }
+
+    /// <summary>Asks for a room of the map and rules, with a password unless it is empty.</summary>
     public bool CreateRoom(string roomName, Board.MapType mapType, bool isBaseVariant, string password)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        Hashtable properties = new Hashtable { { "n", roomName }, { "m", (int)mapType }, { "v", isBaseVariant }, { "p", password ?? "" }, { "MaxPlayers", new GameMaps(mapType).maxPlayers } };
+        return client != null && client.OpCreateRoom(null, properties);
     }
 
     public string GetDisplayNameOfCurrentGame()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room == null ? null : (string)room.CustomProperties["n"];
     }
 
     public Board.MapType GetMapTypeOfCurrentGame()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room == null ? Board.MapType.MAP_000_USA : (Board.MapType)(int)room.CustomProperties["m"];
     }
 
+    /// <summary>The room's players in the order they came.</summary>
     public List<MultiplayerPlayerInfo> GetMultiplayerPlayersInfoList()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        if (room == null)
+        {
+            return new List<MultiplayerPlayerInfo>();
+        }
+        return room.Players.Values.OrderBy(p => p.ID).Select(p => new MultiplayerPlayerInfo
+        {
+            ActorNumber = p.ID,
+            IsLocal = p.ID == client.LocalPlayer.ID,
+            Nickname = nickname(p.UserId),
+            PlayerPawnColor = p.CustomProperties["c"] is int color ? (PlayerInfo.PlayerColor)color : PlayerInfo.PlayerColor.None,
+            Ready = Equals(p.CustomProperties["r"], true)
+        }).ToList();
+    }
+
+    /// <summary>A Facebook user ("fb:Name") shows as the name.</summary>
+    public static string nickname(string userId)
+    {
+        return userId != null && userId.StartsWith("fb:") ? userId.Substring(3) : userId;
     }
 
     public int GetNumberOfActivePlayersInRoom()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room == null ? 0 : room.Players.Values.Count(p => !p.IsInactive);
     }
 
     public RoomGameInfo GetOpenRoomDetails(string roomID)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return GetOpenRoomsList().Find(r => r.RoomName == roomID);
     }
 
     public List<RoomGameInfo> GetOpenRoomsList()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return client == null ? new List<RoomGameInfo>() : client.OpenSavedGames;
     }
 
     public List<RoomGameInfo> GetSavedGamesInfo()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return client == null ? new List<RoomGameInfo>() : client.SavedGames;
     }
 
+    /// <summary>The pawn colours no other player of the room has taken.</summary>
     public List<PlayerInfo.PlayerColor> GetUntakenPawnColorsList(object arg)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        List<PlayerInfo.PlayerColor> colors = new List<PlayerInfo.PlayerColor>();
+        for (int color = 1; color <= 6; color++)
+        {
+            if (room == null || !room.Players.Values.Any(p => p.ID != client.LocalPlayer.ID && Equals(p.CustomProperties["c"], color)))
+            {
+                colors.Add((PlayerInfo.PlayerColor)color);
+            }
+        }
+        return colors;
     }
 
     public bool HasCurrentGameBaseRules()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room != null && Equals(room.CustomProperties["v"], true);
     }
 
     public bool IsGameStarted()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room != null && Equals(room.CustomProperties["s"], true);
     }
 
     public bool IsLocalPlayerReadyToPlay()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return room != null && Equals(client.LocalPlayer.CustomProperties["r"], true);
     }
 
     public bool JoinToRoom(string roomName)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return client != null && client.OpJoinRoom(roomName);
     }
 
+    /// <summary>Leaves the room to come back later, or abandons it for good.</summary>
     public bool LeaveRoom(bool abandon)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        if (!IsConnectedAndInRoom)
+        {
+            return false;
+        }
+        lastRoomName = null;
+        return client.OpLeaveRoom(!abandon);
     }
 
+    /// <summary>Signs in with a name and password; without them, as the test player.</summary>
     public bool LoginToMultiplayer(string login = null, string password = null)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return connect(login ?? "TestPlayer", password ?? "TEST_PASSWORD");
     }
 
+    /// <summary>Signs in with the Facebook token, logging in to Facebook first when needed.</summary>
     public bool LoginViaFacebook()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        FacebookHelper facebook = FacebookHelper.FacebookHelperInstance;
+        if (facebook.IsLoggedIn)
+        {
+            return connect("facebook", facebook.AccesToken);
+        }
+        facebook.OnUserLoggedToFacebook -= OnUserLoggedToFacebook;
+        facebook.OnUserLoggedToFacebook += OnUserLoggedToFacebook;
+        return facebook.LogIn();
+    }
+
+    private void OnUserLoggedToFacebook(object sender, bool success, string accessToken, string errorMessage)
+    {
+        if (success)
+        {
+            connect("facebook", accessToken);
+        }
+    }
+
+    private bool connect(string login, string password)
+    {
+        if (client != null)
+        {
+            client.Disconnect();
+            client.Service();
+        }
+        user = login;
+        secret = password;
+        signedIn = false;
+        client = new SteamPhotonGameClient();
+        client.OnJoinToRoom += OnJoinToRoom;
+        client.OnJoinToRoomFailed += OnJoinToRoomFailed;
+        client.OnOtherPlayerJoinToRoom += (s, e) => raiseJoined(OnOtherPlayerJoined);
+        client.OnOtherPlayerLeaveRoom += (s, e) => raiseJoined(OnOtherPlayerLeft);
+        client.OnOtherPlayerAbandonRoom += (s, e) => raiseJoined(OnOtherPlayerLeft);
+        client.OnPropertiesUpdated += OnPropertiesUpdated;
+        client.OnOpenSavedGamesListUpdate += (s, list) => OnGamesListRecived?.Invoke(this, client.SavedGames, list);
+        client.OnDisconnect += OnConnectionLost;
+        client.OnErrorEstablishingPhotonConnection += OnConnectionLost;
+        return client.Connect(login, password);
+    }
+
+    private void raiseJoined(OnJoinedHandler handler)
+    {
+        handler?.Invoke(this, room.Name, room.Players.Count);
+    }
+
+    private void OnJoinToRoom(object sender, EventData photonEvent)
+    {
+        lastRoomName = room.Name;
+        gameStartedRaised = IsGameStarted();
+        raiseJoined(OnJoined);
+        finishRenewal(true, null);
+    }
+
+    private void OnJoinToRoomFailed(object sender, short errorCode, string errorMessage)
+    {
+        OnCreateOrJoinToRoomFailed?.Invoke(this, errorMessage);
+        finishRenewal(false, errorMessage);
+    }
+
+    private void OnPropertiesUpdated(object sender, EventData photonEvent)
+    {
+        if (!gameStartedRaised && IsGameStarted())
+        {
+            gameStartedRaised = true;
+            OnGameStarted?.Invoke(this);
+        }
+    }
+
+    private void OnConnectionLost(object sender)
+    {
+        finishRenewal(false, "The server cannot be reached.");
+        OnDisconnected?.Invoke(this);
+    }
+
+    /// <summary>
+    /// Signs in again with the last name and password and, with rejoinRoom, goes back into the
+    /// room; the result comes to onRenewed. False when there is nothing to renew.
+    /// </summary>
+    public bool renewSession(bool rejoinRoom, System.Action<bool, string> onRenewed)
+    {
+        if (user == null)
+        {
+            return false;
+        }
+        string roomName = lastRoomName;
+        this.onRenewed = null;
+        bool sent = connect(user, secret);
+        lastRoomName = roomName;
+        rejoinOnRenew = rejoinRoom;
+        this.onRenewed = sent ? onRenewed : null;
+        return sent;
+    }
+
+    private void finishRenewal(bool success, string errorMessage)
+    {
+        System.Action<bool, string> callback = onRenewed;
+        onRenewed = null;
+        callback?.Invoke(success, errorMessage);
     }
 
     /// <summary>
@@ -174,14 +356,15 @@ public class MultiplayerHelper
         throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
     }
 
+    /// <summary>Asks for the games of this player and the rooms waiting for players.</summary>
     public void RefreashOpenSavedRoomsList()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        RefreashSavedRoomsList();
     }
 
     public bool RefreashSavedRoomsList()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return client != null && client.OpWebRpc("GetGameList", null) && client.OpWebRpc("GetOpenGameList", null);
     }
 
     public void SaveGameRemote()
@@ -191,7 +374,7 @@ public class MultiplayerHelper
 
     public bool SendAccountRecoveryEmail(string email)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
     }
 
     public void SetBackgroundService(bool enabled)
@@ -201,23 +384,25 @@ public class MultiplayerHelper
 
     public bool SetLocalPlayerReadyToPlay()
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return IsConnectedAndInRoom && client.OpSetCustomPropertiesOfActor(client.LocalPlayer.ID, new Hashtable { { "r", true } });
     }
 
+    /// <summary>The owner starts the game for everyone in the room, once it can be started.</summary>
     public bool StartGame(bool flag)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return CanGameBeStartedByLocalPlayer() && client.OpSetCustomPropertiesOfRoom(new Hashtable { { "s", true } });
     }
 
     /// <summary>
-    /// Asks the room for the colour; false when there is no room, as in a local game.
+    /// Asks the room for the colour; false when there is no room, as in a local game, or another
+    /// player has it.
     /// </summary>
     public bool TakePawnColor(PlayerInfo.PlayerColor color)
     {
-        if (!IsConnectedAndInRoom)
+        if (!IsConnectedAndInRoom || !GetUntakenPawnColorsList(null).Contains(color))
         {
             return false;
         }
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        return client.OpSetCustomPropertiesOfActor(client.LocalPlayer.ID, new Hashtable { { "c", (int)color } });
     }
 }

@@ -1,5 +1,7 @@
+
 /// <summary>
-/// Keeps the online session alive and renews it when it has run out.
+/// Renews an online session that has been lost: signs in again and, when asked, goes back into the
+/// room, then reports how it went.
 /// </summary>
 public class SessionManager
 {
@@ -7,32 +9,44 @@ public class SessionManager
 
     public event OnRenewSessionnResultHandler OnRenewSessionnResult;
 
+    private static SessionManager instance;
+
     public static SessionManager Instance
     {
         get
         {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            if (instance == null)
+            {
+                instance = new SessionManager();
+            }
+            return instance;
         }
     }
 
     public static bool IsInstanceActive
     {
-        get
-        {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
+        get { return instance != null; }
     }
 
     public bool IsSessionRenewing
     {
-        get
-        {
-            throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
+        get;
+        private set;
     }
 
-    public bool RenewSession(bool flag)
+    /// <summary>Starts the renewal, back into the room with rejoinRoom; false when it cannot start.</summary>
+    public bool RenewSession(bool rejoinRoom)
     {
-        throw new System.NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+        IsSessionRenewing = MultiplayerHelper.MultiplayerHelperInstance.renewSession(rejoinRoom, OnRenewed);
+        return IsSessionRenewing;
+    }
+
+    private void OnRenewed(bool success, string errorMessage)
+    {
+        IsSessionRenewing = false;
+        if (OnRenewSessionnResult != null)
+        {
+            OnRenewSessionnResult(this, success, errorMessage);
+        }
     }
 }

@@ -89,25 +89,38 @@ public class HumanPlayerTests
         Assert.NotNull(GameObject.Find("LoanCanvas"));
     }
 
-    /// <summary>The person passes both goods moves and plays the next round up to building.</summary>
-    private void ToNextBuilding()
+    /// <summary>The person plays plainly (no loans, passes, the first free tile, points) until done.</summary>
+    private void PlayPersonUntil(Func<bool> done)
     {
-        for (int move = 0; move < 2; move++)
+        for (int i = 0; i < 300 && !done(); i++)
         {
-            Until(() => Game.gamePhase == GameState.GamePhase.MoveGoods && Game.current.IsHumanAndLocal && !Game.isChoosingIncomeOrPoints);
-            Commands.Output("click FinishTurn", "click FinishMove/YesBtn", "frames 1");
+            if (Game.current.IsHumanAndLocal)
+            {
+                switch (Game.gamePhase)
+                {
+                    case GameState.GamePhase.PlayerOrder:
+                        Example.Run("click LoanCanvas/LoanBtn");
+                        break;
+                    case GameState.GamePhase.Bid:
+                        Commands.Output("click BidCanvas/PassBtn", "click BidCanvas/BidBtn");
+                        break;
+                    case GameState.GamePhase.SelectActionTiles:
+                        for (int card = 1; !Commands.Output("click ActionCanvas/ActionCard" + card).StartsWith("clicked"); card++)
+                        {
+                        }
+                        Example.Run("click ActionCanvas/TakeBtn");
+                        break;
+                    case GameState.GamePhase.BuildTrack:
+                        Example.Run("click FinishTurn");
+                        break;
+                    default:
+                        Commands.Output(Game.isChoosingIncomeOrPoints ? "click ITVPCanvas/VPBtn" : "click FinishTurn", "click FinishMove/YesBtn");
+                        break;
+                }
+            }
+            Example.Run("seconds 1");
         }
-        Until(() => Game.gamePhase == GameState.GamePhase.PlayerOrder && Game.current.IsHumanAndLocal);
-        Example.Run("click LoanCanvas/LoanBtn");
-        Until(() => Game.gamePhase == GameState.GamePhase.Bid && Game.current.IsHumanAndLocal);
-        Commands.Output("click BidCanvas/PassBtn", "click BidCanvas/BidBtn");
-        Until(() => Game.gamePhase == GameState.GamePhase.SelectActionTiles && Game.current.IsHumanAndLocal);
-        for (int card = 1; !Commands.Output("click ActionCanvas/ActionCard" + card).StartsWith("clicked"); card++)
-        {
-        }
-        Example.Run("click ActionCanvas/TakeBtn");
-        Until(() => Game.gamePhase == GameState.GamePhase.BuildTrack && Game.current.IsHumanAndLocal);
-        Example.Run("seconds 1");
+        Assert.True(done());
     }
 
     [Fact]
@@ -130,7 +143,8 @@ public class HumanPlayerTests
         Until(() => Game.gamePhase == GameState.GamePhase.MoveGoods);
         Assert.Equal("tab_tapped", Sprite("Tracks"));
 
-        ToNextBuilding();
+        PlayPersonUntil(() => Game.round == 2 && Game.gamePhase == GameState.GamePhase.BuildTrack && Game.current.IsHumanAndLocal);
+        Example.Run("seconds 1");
         Assert.Equal("tab_tapped", Sprite("Cities"));
     }
 

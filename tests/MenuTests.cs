@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using System.IO;
 using System.Linq;
@@ -97,7 +98,7 @@ public class MenuTests
         File.WriteAllText(messages, "[{\"language\":\"English\",\"platform\":\"Steam\",\"timestamp\":100,\"title\":\"OLD\",\"message\":\"old\"},"
             + "{\"language\":\"English\",\"platform\":\"Steam\",\"timestamp\":200,\"title\":\"NEWS\",\"message\":\"A new map\",\"url\":\"http://example.org\",\"urlButtonName\":\"SHOW\"},"
             + "{\"language\":\"German\",\"platform\":\"Steam\",\"timestamp\":300,\"title\":\"NEU\",\"message\":\"neu\"}]");
-        AlertApi api = AlertApi.Start(port, messages);
+        server::AlertApi api = server::AlertApi.Start(port, messages);
         Environment.SetEnvironmentVariable("WWW_REWRITE", "https://api.dorvazo.example/=http://127.0.0.1:" + port + "/");
         try
         {

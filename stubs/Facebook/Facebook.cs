@@ -1,4 +1,7 @@
-// Stand-in for the Facebook SDK for Unity (the members FacebookHelper calls).
+// Stand-in for the Facebook SDK for Unity (the members FacebookHelper calls): a sign-in that
+// succeeds at once, the user's first name and e-mail from the settings FACEBOOK_FIRST_NAME and
+// FACEBOOK_EMAIL (default Alex, alex@example.org), and shares reported done. Its access token is
+// "fb:" and the first name, which the room server stand-in accepts.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +15,8 @@ namespace Facebook.Unity
 
     public enum FacebookUnityPlatform
     {
-        Unknown
+        Unknown,
+        Desktop
     }
 
     public enum HttpMethod
@@ -42,16 +46,23 @@ namespace Facebook.Unity
     {
     }
 
+    internal class Result : IGraphResult, ILoginResult, IShareResult
+    {
+        public string Error { get; set; }
+
+        public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
+    }
+
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
 
-        public string TokenString { get; }
+        public string TokenString { get; internal set; }
     }
 
     public static class Constants
     {
-        public static FacebookUnityPlatform CurrentPlatform { get; }
+        public static FacebookUnityPlatform CurrentPlatform { get { return FacebookUnityPlatform.Desktop; } }
     }
 
     /// <summary>
@@ -59,34 +70,53 @@ namespace Facebook.Unity
     /// </summary>
     public sealed class FB
     {
+        private static string setting(string name, string fallback)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? fallback;
+        }
+
         public static bool IsLoggedIn
         {
-            get { throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works"); }
+            get { return AccessToken.CurrentAccessToken != null; }
         }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            onInitComplete?.Invoke();
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            AccessToken.CurrentAccessToken = new AccessToken { TokenString = "fb:" + setting("FACEBOOK_FIRST_NAME", "Alex") };
+            callback?.Invoke(new Result());
         }
 
         public static void LogOut()
         {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            AccessToken.CurrentAccessToken = null;
         }
 
+        /// <summary>Answers "/me?fields=..." with the user's first_name and email, for a logged-in user.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            Result result = new Result();
+            if (!IsLoggedIn)
+            {
+                result.Error = "Not logged in.";
+            }
+            else
+            {
+                if (query.Contains("first_name"))
+                    result.ResultDictionary["first_name"] = setting("FACEBOOK_FIRST_NAME", "Alex");
+                if (query.Contains("email"))
+                    result.ResultDictionary["email"] = setting("FACEBOOK_EMAIL", "alex@example.org");
+            }
+            callback?.Invoke(result);
         }
 
         public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
         {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
+            callback?.Invoke(new Result { Error = IsLoggedIn ? null : "Not logged in." });
         }
     }
 }

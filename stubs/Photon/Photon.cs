@@ -1,4 +1,5 @@
-// Stand-in for the Photon client library (old LoadBalancing API), in the shape SteamPhotonGameClient compiles against.
+// Stand-in for the Photon client library (old LoadBalancing API), in the shape SteamPhotonGameClient
+// compiles against: the data types and codes, shared with the room server of stubs/server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,6 +127,11 @@ namespace ExitGames.Client.Photon.LoadBalancing
     public class ErrorCode
     {
         public const int Ok = 0;
+        public const int InvalidAuthentication = 1;
+        public const int NotAuthenticated = 2;
+        public const int GameDoesNotExist = 3;
+        public const int GameFull = 4;
+        public const int GameClosed = 5;
     }
 
     public class EventCode
@@ -144,6 +150,8 @@ namespace ExitGames.Client.Photon.LoadBalancing
         public const byte WebRpc = 219;
         public const byte SetProperties = 252;
         public const byte Leave = 254;
+        public const byte Authenticate = 200;
+        public const byte RaiseEvent = 201;
     }
 
     public class ParameterCode
@@ -151,73 +159,15 @@ namespace ExitGames.Client.Photon.LoadBalancing
         public const byte RoomName = 255;
         public const byte ActorNr = 254;
         public const byte IsInactive = 233;
+        public const byte UserId = 200;
+        public const byte Secret = 201;
+        public const byte Properties = 202;
+        public const byte ActorList = 203;
+        public const byte Data = 204;
+        public const byte Code = 205;
         public const byte UriPath = 209;
         public const byte WebRpcParameters = 208;
         public const byte WebRpcReturnCode = 207;
         public const byte WebRpcReturnMessage = 206;
-    }
-
-    public class Player
-    {
-        public int ID { get; }
-    }
-
-    public class Room
-    {
-        public string Name { get; }
-    }
-
-    public class LoadBalancingPeer
-    {
-        public int ResentReliableCommands { get; }
-    }
-
-    /// <summary>
-    /// The client side of a game on a room server: connection state, the current room and the
-    /// local player, with virtual callbacks for responses, events and status changes.
-    /// </summary>
-    public class LoadBalancingClient
-    {
-        public enum ServerConnection
-        {
-            GameServer
-        }
-
-        public Room CurrentRoom;
-        public LoadBalancingPeer loadBalancingPeer;
-
-        public LoadBalancingClient(ConnectionProtocol protocol = ConnectionProtocol.Udp)
-        {
-            loadBalancingPeer = new LoadBalancingPeer();
-        }
-
-        public string CurrentServerAddress
-        {
-            get { throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works"); }
-        }
-
-        public Player LocalPlayer { get; set; }
-
-        public ServerConnection Server { get; }
-
-        public virtual void OnOperationResponse(OperationResponse operationResponse)
-        {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
-
-        public virtual void OnEvent(EventData photonEvent)
-        {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
-
-        public virtual void DebugReturn(DebugLevel level, string message)
-        {
-            Console.WriteLine(message);
-        }
-
-        public virtual void OnStatusChanged(StatusCode statusCode)
-        {
-            throw new NotImplementedException("Online: Photon client replacement and room server stand-in, MultiplayerHelper and SessionManager, Facebook sign-in stand-in; the multiplayer test screen works");
-        }
     }
 }

@@ -1,16 +1,18 @@
-// Stand-in for the game's online services: the alert API that UpdateNotifier asks, on a loopback
-// HTTP port.
+// Stand-in for the game's online services, one program: the room server on a loopback TCP port and
+// the alert API that UpdateNotifier asks, on a loopback HTTP port.
 using System;
 using System.Threading;
 
 public static class Program
 {
     /// <summary>
-    /// server --alerts FILE [--http-port N]: serves the alert API until stopped.
+    /// server [--port N] [--alerts FILE] [--http-port N]: the room server (port 5055 by default),
+    /// and with a messages file the alert API (port 5080 by default), until stopped.
     /// </summary>
     public static int Main(string[] args)
     {
         string alerts = null;
+        int port = 5055;
         int httpPort = 5080;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -18,16 +20,17 @@ public static class Program
                 alerts = args[i + 1];
             else if (args[i] == "--http-port")
                 httpPort = int.Parse(args[i + 1]);
+            else if (args[i] == "--port")
+                port = int.Parse(args[i + 1]);
         }
-        if (alerts == null)
+        RoomServer.Start(port);
+        Console.WriteLine("room server on 127.0.0.1:" + port);
+        if (alerts != null)
         {
-            Console.Error.WriteLine("usage: server --alerts FILE [--http-port N]");
-            return 2;
+            AlertApi.Start(httpPort, alerts);
+            Console.WriteLine("alert API on http://127.0.0.1:" + httpPort + "/");
         }
-        AlertApi api = AlertApi.Start(httpPort, alerts);
-        Console.WriteLine("alert API on http://127.0.0.1:" + httpPort + "/");
         Thread.Sleep(Timeout.Infinite);
-        api.Stop();
         return 0;
     }
 }
