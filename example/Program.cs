@@ -87,7 +87,8 @@ public static class Example
     /// <summary>
     /// Runs one command: click PATH, key KEYCODE (pressed for one frame), frames N, seconds S,
     /// wait S (frames for S seconds of real time, for answers from the server),
-    /// print PATH, tap ROW COLUMN (a tap on that hex of the map), state (the game's phase and
+    /// print PATH, type PATH TEXT (the value of an input or a choice list), tap ROW COLUMN (a tap
+    /// on that hex of the map), state (the game's phase and
     /// players as its labels show them), savelog FILE (the game's move log), quit. Returns false when the program
     /// should end.
     /// </summary>
@@ -137,6 +138,14 @@ public static class Example
                     if (player.GetComponent<UILabel>().text != "")
                         Console.WriteLine("  " + player.GetComponent<UILabel>().text);
                 }
+                break;
+            case "type":
+                string[] field = arg.Split(' ', 2);
+                GameObject input = Find(field[0]);
+                if (input.GetComponent<UIInput>() != null)
+                    input.GetComponent<UIInput>().value = field.Length > 1 ? field[1] : "";
+                else
+                    input.GetComponent<UIPopupList>().value = field.Length > 1 ? field[1] : "";
                 break;
             case "savelog":
                 File.WriteAllText(arg, GameStateSingleton.saveGameToLog());
@@ -194,7 +203,7 @@ public static class Example
             PopUpWindow popUp = go.GetComponent<PopUpWindow>();
             if (popUp != null && go.activeInHierarchy && !popUps.ContainsKey(popUp))
             {
-                popUps[popUp] = string.Join(" | ", Labels(go.transform));
+                popUps[popUp] = string.Join(" | ", Labels(go.transform).DefaultIfEmpty(go.name));
                 Console.WriteLine("[pop-up] " + popUps[popUp]);
             }
         }

@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// One room in the online games list; reports the room picked, with the password typed for it.
+/// One room of the open rooms list: its name, map, rules, players and a lock when it has a
+/// password. A click on it raises OnGameSelected with the room's id and password. The item is named
+/// after the room's id.
 /// </summary>
 public class MultiplayerGamesListItem : MonoBehaviour
 {
@@ -9,13 +11,38 @@ public class MultiplayerGamesListItem : MonoBehaviour
 
     public event OnGameSelectedHandler OnGameSelected;
 
+    [SerializeField]
+    private UILabel nameLabel;
+    [SerializeField]
+    private UILabel detailsLabel;
+    [SerializeField]
+    private UISprite lockSprite;
+    [SerializeField]
+    private GameObject spacer;
+
+    private RoomGameInfo roomInfo;
+
     public void SetSpacerVisibility(bool visible)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        spacer.SetActive(visible);
     }
 
     public void SetupItem(RoomGameInfo roomInfo, bool flag1, bool flag2)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        this.roomInfo = roomInfo;
+        gameObject.name = roomInfo.RoomName;
+        nameLabel.text = roomInfo.DisplayRoomName;
+        GameMaps map = AddMapListItem.getMapItem(roomInfo.MapType);
+        detailsLabel.text = map.displayMapName + ", " + Localization.Get(roomInfo.IsBaseVariant ? "BasicTxt" : "StandardTxt") + ", " + roomInfo.PlayersCount + "/" + roomInfo.MaxPlayers;
+        lockSprite.gameObject.SetActive(!string.IsNullOrEmpty(roomInfo.Password));
+        SetSpacerVisibility(true);
+    }
+
+    void OnClick()
+    {
+        if (OnGameSelected != null)
+        {
+            OnGameSelected(this, roomInfo.RoomName, roomInfo.Password);
+        }
     }
 }

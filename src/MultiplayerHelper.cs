@@ -53,6 +53,8 @@ public class MultiplayerHelper : MonoBehaviour
     /// <summary>The connection could not be made or was lost.</summary>
     public event OnDisconnectedHandler OnDisconnected;
 
+    private const string accountServiceUrl = "https://api.dorvazo.example/accounts/";
+
     private static MultiplayerHelper multiplayerHelperInstance;
 
     private SteamPhotonGameClient client;
@@ -63,6 +65,7 @@ public class MultiplayerHelper : MonoBehaviour
     private bool gameStartedRaised;
     private System.Action<bool, string> onRenewed;
     private bool rejoinOnRenew;
+    private bool backgroundService = true;
 
     public static MultiplayerHelper MultiplayerHelperInstance
     {
@@ -85,7 +88,7 @@ public class MultiplayerHelper : MonoBehaviour
 
     void Update()
     {
-        if (client == null)
+        if (client == null || !backgroundService)
         {
             return;
         }
@@ -180,12 +183,12 @@ public class MultiplayerHelper : MonoBehaviour
 
     public List<RoomGameInfo> GetOpenRoomsList()
     {
-        return client == null ? new List<RoomGameInfo>() : client.OpenSavedGames;
+        return client == null ? new List<RoomGameInfo>() : new List<RoomGameInfo>(client.OpenSavedGames);
     }
 
     public List<RoomGameInfo> GetSavedGamesInfo()
     {
-        return client == null ? new List<RoomGameInfo>() : client.SavedGames;
+        return client == null ? new List<RoomGameInfo>() : new List<RoomGameInfo>(client.SavedGames);
     }
 
     /// <summary>The pawn colours no other player of the room has taken.</summary>
@@ -372,14 +375,40 @@ public class MultiplayerHelper : MonoBehaviour
         throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
     }
 
+    /// <summary>
+    /// Asks the sign-in service to send the account's recovery e-mail; the answer comes as
+    /// OnSendAccountRecoveryEmailResultRecived.
+    /// </summary>
     public bool SendAccountRecoveryEmail(string email)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        if (string.IsNullOrEmpty(email))
+        {
+            return false;
+        }
+        StartCoroutine(sendAccountRecoveryEmail(email));
+        return true;
     }
 
+    private System.Collections.IEnumerator sendAccountRecoveryEmail(string email)
+    {
+        WWW www = new WWW(accountServiceUrl + "recover/" + System.Uri.EscapeDataString(email));
+        yield return www;
+        string error = www.error;
+        if (error == null)
+        {
+            JSONObject answer = new JSONObject(www.text);
+            error = answer.HasField("error") ? answer["error"].str : null;
+        }
+        if (OnSendAccountRecoveryEmailResultRecived != null)
+        {
+            OnSendAccountRecoveryEmailResultRecived(this, error == null, error);
+        }
+    }
+
+    /// <summary>Whether the connection is serviced every frame, as a game about to load needs.</summary>
     public void SetBackgroundService(bool enabled)
     {
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        backgroundService = enabled;
     }
 
     public bool SetLocalPlayerReadyToPlay()

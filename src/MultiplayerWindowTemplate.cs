@@ -1,74 +1,119 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the online windows: panel switching, the loading and error pop-ups, and the way back to
-/// the previous panel or the main menu.
+/// Base of the online windows: switching panels, going back to the previous panel (also with
+/// Escape) or to the main menu, the loading pop-up, and the pop-ups for a connection problem or an
+/// operation the server refused. A lost connection goes back to the main menu unless a window
+/// handles it itself.
 /// </summary>
 public class MultiplayerWindowTemplate : MonoBehaviour
 {
+    [SerializeField]
+    private GameObject mainMenuPanel;
+    [SerializeField]
+    private GameObject previousPanel;
+
+    private PopUpWindow loadingPopUpWindow;
+
     protected void Start()
     {
     }
 
     protected void OnEnable()
     {
+        MultiplayerHelper.MultiplayerHelperInstance.OnDisconnected += OnUserDisconnected;
     }
 
     protected void OnDisable()
     {
+        if (MultiplayerHelper.IsMultiplayerHelperInstanceActive)
+        {
+            MultiplayerHelper.MultiplayerHelperInstance.OnDisconnected -= OnUserDisconnected;
+        }
+        CloseLoadingPopUpWindow();
     }
 
     protected void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            BackToPreviousPanel();
+        }
     }
 
     protected virtual void OnUserDisconnected(object sender)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        CloseLoadingPopUpWindow();
+        ShowInternetConnectionProblemPopUp();
+        backToMainMenu();
     }
 
     public void SetPreviousPanel(GameObject previousPanel)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        this.previousPanel = previousPanel;
+    }
+
+    /// <summary>Opens this window from the main menu.</summary>
+    public void OpenFromMainMenu()
+    {
+        previousPanel = mainMenuPanel;
+        mainMenuPanel.SetActive(false);
+        gameObject.SetActive(true);
     }
 
     protected void backToMainMenu()
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        switchToPanel(mainMenuPanel);
     }
 
     protected void BackToPreviousPanel()
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        switchToPanel(previousPanel != null ? previousPanel : mainMenuPanel);
     }
 
     protected void CloseLoadingPopUpWindow()
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        if (loadingPopUpWindow != null)
+        {
+            loadingPopUpWindow.CloseWindow();
+            loadingPopUpWindow = null;
+        }
     }
 
     protected void ShowInternetConnectionProblemPopUp()
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        PopUpWindow.ShowPopUpErrorWindow(Localization.Get("ConnectionProblemTitleKey"), Localization.Get("ConnectionProblemMessageKey"));
     }
 
+    /// <summary>The loading pop-up when the request went out, else the connection problem.</summary>
     protected void ShowLoadingOrInternetConnectionProblemPopUp(bool operationStarted)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        if (operationStarted)
+        {
+            ShowLoadingPopUpWindow();
+        }
+        else
+        {
+            ShowInternetConnectionProblemPopUp();
+        }
     }
 
     protected void ShowLoadingPopUpWindow()
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        if (loadingPopUpWindow == null)
+        {
+            loadingPopUpWindow = PopUpWindow.ShowLoadingIndicatorWindow();
+        }
     }
 
     protected void ShowOperationFailedPopUpWithServerErrorMessage(string message)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        PopUpWindow.ShowPopUpErrorWindow(Localization.Get("OperationFailedTitleKey"), message);
     }
 
     protected void switchToPanel(GameObject panel)
     {
-        throw new System.NotImplementedException("Online windows: open rooms with filters and passwords, the room with its players, reset password");
+        gameObject.SetActive(false);
+        panel.SetActive(true);
     }
 }

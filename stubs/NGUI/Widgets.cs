@@ -161,9 +161,24 @@ public class UIInput : MonoBehaviour
     public bool isSelected { get; set; }
 }
 
+/// <summary>A choice of values; choosing another one runs onChange.</summary>
 public class UIPopupList : MonoBehaviour
 {
-    public string value { get; set; }
+    public System.Collections.Generic.List<EventDelegate> onChange = new System.Collections.Generic.List<EventDelegate>();
+    private string selected;
+
+    public string value
+    {
+        get { return selected; }
+        set
+        {
+            if (selected != value)
+            {
+                selected = value;
+                EventDelegate.Execute(onChange);
+            }
+        }
+    }
 }
 
 public class UICamera : MonoBehaviour

@@ -1,6 +1,8 @@
-// Stand-in for the game's alert API: answers GET .../alerts/show/LANGUAGE/TIMESTAMP/PLATFORM/VERSION
-// with the newest message of the messages file that is newer than the timestamp, for that language
-// and platform, as {title, message, url, urlButtonName, timestamp}; {} when there is none.
+// Stand-in for the game's web services on HTTP: the alert API answers
+// GET .../alerts/show/LANGUAGE/TIMESTAMP/PLATFORM/VERSION with the newest message of the messages file
+// that is newer than the timestamp, for that language and platform, as {title, message, url,
+// urlButtonName, timestamp}, {} when there is none; the sign-in service answers
+// GET .../accounts/recover/EMAIL as if it sent the account's recovery e-mail, {sent} or {error}.
 using System;
 using System.IO;
 using System.Linq;
@@ -61,6 +63,17 @@ public class AlertApi
     private string Answer(string path)
     {
         string[] parts = path.Trim('/').Split('/');
+        int recover = Array.IndexOf(parts, "recover");
+        if (recover > 0 && parts[recover - 1] == "accounts" && parts.Length > recover + 1)
+        {
+            string email = Uri.UnescapeDataString(parts[recover + 1]);
+            bool known = email.Contains("@") && email.IndexOf('.', email.IndexOf('@')) > 0;
+            return known ? "{\"sent\":true}" : "{\"error\":\"There is no account with this e-mail address.\"}";
+        }
+        if (messagesFile == null)
+        {
+            return "{}";
+        }
         int show = Array.IndexOf(parts, "show");
         if (show < 1 || parts[show - 1] != "alerts" || parts.Length < show + 4 || !long.TryParse(parts[show + 2], out long since))
             return "{}";

@@ -1,5 +1,5 @@
-// Stand-in for the game's online services, one program: the room server on a loopback TCP port and
-// the alert API that UpdateNotifier asks, on a loopback HTTP port.
+// Stand-in for the game's online services, one program: the room server on a loopback TCP port, and
+// the alert API that UpdateNotifier asks and the sign-in service, on a loopback HTTP port.
 using System;
 using System.Threading;
 
@@ -7,7 +7,8 @@ public static class Program
 {
     /// <summary>
     /// server [--port N] [--alerts FILE] [--http-port N]: the room server (port 5055 by default),
-    /// and with a messages file the alert API (port 5080 by default), until stopped.
+    /// and the alert API with the messages of the file, and the sign-in service (port 5080 by
+    /// default), until stopped.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -25,11 +26,8 @@ public static class Program
         }
         RoomServer.Start(port);
         Console.WriteLine("room server on 127.0.0.1:" + port);
-        if (alerts != null)
-        {
-            AlertApi.Start(httpPort, alerts);
-            Console.WriteLine("alert API on http://127.0.0.1:" + httpPort + "/");
-        }
+        AlertApi.Start(httpPort, alerts);
+        Console.WriteLine("alert API and sign-in service on http://127.0.0.1:" + httpPort + "/");
         Thread.Sleep(Timeout.Infinite);
         return 0;
     }

@@ -287,7 +287,7 @@ public class RoomServer
     /// <summary>
     /// The web calls: the signed-in user's games (GetGameList), rooms waiting for players
     /// (GetOpenGameList), a game's details, deleting a game, the global chat (none kept), a
-    /// notification and an account recovery e-mail. Returns the call's return code.
+    /// notification. Returns the call's return code.
     /// </summary>
     private int webRpc(Peer peer, string name, Dictionary<string, object> arguments, out Dictionary<string, object> answer, out string message)
     {
@@ -327,14 +327,6 @@ public class RoomServer
                 return 0;
             case "SendNotif":
                 answer = new Dictionary<string, object> { { "Result", new Dictionary<string, object> { { "sent", true } } } };
-                return 0;
-            case "SendAccountRecoveryEmail":
-                string email = arguments?["email"] as string;
-                if (email == null || !email.Contains("@") || email.IndexOf('.', email.IndexOf('@')) < 0)
-                {
-                    message = "There is no account with this e-mail address.";
-                    return 1;
-                }
                 return 0;
             default:
                 message = "Unknown call " + name + ".";
