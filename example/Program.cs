@@ -28,7 +28,7 @@ public static class Example
     /// Clears everything and loads the scene: menu, lobby, game (options: the map, then "ai" or
     /// "human" for each player, and "basic" for the basic rules; three AI players on the USA map
     /// and the standard rules by default), or replay with a log
-    /// file. Unless WWW_REWRITE says otherwise, the alert API's fixed host is this machine's port
+    /// file; "lobby test" lets an AI play the local player of an online game. Unless WWW_REWRITE says otherwise, the alert API's fixed host is this machine's port
     /// 5080, where stubs/server serves it.
     /// </summary>
     public static void Start(string scene, params string[] options)
@@ -41,6 +41,11 @@ public static class Example
         if (scene == "game")
         {
             StartGame(options);
+        }
+        else if (scene == "lobby")
+        {
+            PlayerPrefs.SetInt("MultiplayerTest", options.Contains("test") ? 1 : 0);
+            Load(scene);
         }
         else if (scene == "replay")
         {
@@ -116,7 +121,7 @@ public static class Example
                 Host.Seconds(float.Parse(arg, CultureInfo.InvariantCulture));
                 break;
             case "wait":
-                for (DateTime end = DateTime.Now.AddSeconds(double.Parse(arg, CultureInfo.InvariantCulture)); DateTime.Now < end; Thread.Sleep(30))
+                for (DateTime end = DateTime.Now.AddSeconds(double.Parse(arg, CultureInfo.InvariantCulture)); DateTime.Now < end && !Host.QuitRequested; Thread.Sleep(1))
                     Host.Frames(1);
                 break;
             case "print":

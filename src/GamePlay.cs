@@ -34,6 +34,7 @@ public class GamePlay : MonoBehaviour
     private int shownMoves = -1;
     private int shownPlayer = -1;
     private bool aiRunning;
+    private bool aiForRemote;
     private int aiMoves;
     private float idleSince = -1f;
     private int printedMoves;
@@ -62,6 +63,18 @@ public class GamePlay : MonoBehaviour
         int rows = VectorMap.points.GetLength(0), columns = VectorMap.points.GetLength(1);
         transform.position = new Vector3(VectorMap.points[rows / 2, columns / 2, 0], VectorMap.points[rows / 2, columns / 2, 1], transform.position.z);
         printedMoves = gameState.log.Count;
+        if (gameState.IsMultiplayerGame && MultiplayerHelper.IsMultiplayerHelperInstanceActive)
+        {
+            MultiplayerHelper.MultiplayerHelperInstance.OnDisconnected += OnUserDisconnected;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (MultiplayerHelper.IsMultiplayerHelperInstanceActive)
+        {
+            MultiplayerHelper.MultiplayerHelperInstance.OnDisconnected -= OnUserDisconnected;
+        }
     }
 
     void Update()
@@ -96,13 +109,23 @@ public class GamePlay : MonoBehaviour
     private void playAiTurn(GameState gameState)
     {
         bool replaying = gameState.notLoadedMoves != null && gameState.notLoadedMoves.Count > 0;
-        if (gameState.current.IsHumanAndLocal && !replaying && !aiRunning)
+        if (aiRunning && aiForRemote && gameState.current.isLocal && !replaying && !aiHelp.IsMoveProceeding)
+        {
+            // After a remote player's move AIHelp would wait for the room to bring the next move,
+            // but it is a local player's (the points of a delivery); the local game makes it.
+            aiHelp.StopAllCoroutines();
+            aiRunning = false;
+            MultiplayerHelper.MultiplayerHelperInstance.MakeFirstChoiceOfRemoteAiDelivery();
+            return;
+        }
+        if (gameState.current.IsHumanAndLocal && !gameState.IsMultiplayerTest && !replaying && !aiRunning)
         {
             return;
         }
         if (!aiRunning)
         {
             aiRunning = true;
+            aiForRemote = gameState.IsMultiplayerGame && !gameState.current.isLocal;
             aiMoves = gameState.movesMade;
             idleSince = -1f;
             aiHelp.makeMove();
@@ -378,7 +401,15 @@ public class GamePlay : MonoBehaviour
         GoodsPlaceOnClick.removeRefAi(good, townID);
         Destroy(good);
         GoodsController.resetGood();
+        InfoMove delivery = new InfoMove(InfoMove.MooveType.MooveGoods, gameState.currentPath.goodInd, gameState.currentPath.vertexes[0].hex.indX, gameState.currentPath.vertexes[0].hex.indY);
+        delivery.directions = gameState.currentPath.directions;
+        // A person's delivery leaves every points choice to its chooser (AIHelp's lets its game make the first).
+        delivery.specialVal1 = 1;
         gameState.finishMoveSupplies(gameState.currentPlayer);
+        if (gameState.IsMultiplayerGame)
+        {
+            MultiplayerHelper.MultiplayerHelperInstance.MoveGoods(delivery);
+        }
         cancelGoodsMove();
     }
 
@@ -511,9 +542,24 @@ public class GamePlay : MonoBehaviour
         return rail;
     }
 
+    /// <summary>
+    /// The room's game cannot go on (the connection is lost, or a move from the room was refused):
+    /// the player is told, and the menu follows.
+    /// </summary>
     public void OnUserDisconnected(object sender)
     {
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        PopUpWindow.ShowPopUpErrorWindow(Localization.Get("ConnectionProblemTitleKey"), Localization.Get("GameInterruptedKey"), window => Application.LoadLevel("PlayerStaging"));
+    }
+
+    /// <summary>Handler of SurrenderBtn: the local person gives up the game.</summary>
+    public void surrender()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        int player = System.Array.FindIndex(gameState.playersOrderInfo, p => p.IsHumanAndLocal && !p.isBankrupt);
+        if (player >= 0)
+        {
+            gameState.BankruptPlayer(player);
+        }
     }
 
     /// <summary>Tells everyone that the player has given up the game.</summary>

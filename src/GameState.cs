@@ -72,6 +72,9 @@ public class GameState
     public bool isBaseMode;
     public int round = 1;
     public bool gameEnded;
+    /// <summary>A move was made, with the playersOrderInfo index of the player who made it.</summary>
+    public event System.Action<InfoMove, int> MoveMade;
+
     /// <summary>How many moves have been made, logged or not.</summary>
     public int movesMade;
     /// <summary>The moves made, in order, while saveToLog was on.</summary>
@@ -127,6 +130,10 @@ public class GameState
         if (saveToLog)
         {
             log.Add(move);
+        }
+        if (MoveMade != null)
+        {
+            MoveMade(move, move.mooveType == InfoMove.MooveType.Bankrupt ? move.val : currentPlayer);
         }
         return ErrorBuildTrack.returnTrue();
     }

@@ -39,19 +39,39 @@ public class GameStateSingleton
         }
         foreach (InfoMove move in game.log)
         {
-            log.Append("move ").Append(move.mooveType).Append(' ').Append(move.val).Append(' ').Append(move.x).Append(' ').Append(move.y).Append(' ')
-                .Append(move.specialVal1).Append(' ').Append(move.specialBool ? 1 : 0).Append(' ')
-                .Append(move.directions == null || move.directions.Count == 0 ? "-" : string.Join(",", move.directions)).Append('\n');
+            log.Append("move ").Append(moveText(move)).Append('\n');
         }
         return log.ToString();
     }
 
+    /// <summary>A move as text: type, val, x, y, specialVal1, specialBool, directions.</summary>
+    public static string moveText(InfoMove move)
+    {
+        return move.mooveType + " " + move.val + " " + move.x + " " + move.y + " " + move.specialVal1 + " " + (move.specialBool ? 1 : 0) + " "
+            + (move.directions == null || move.directions.Count == 0 ? "-" : string.Join(",", move.directions));
+    }
+
+    public static InfoMove parseMove(string text)
+    {
+        string[] words = text.Split(' ');
+        InfoMove move = new InfoMove((InfoMove.MooveType)Enum.Parse(typeof(InfoMove.MooveType), words[0]), int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]));
+        move.specialVal1 = int.Parse(words[4]);
+        move.specialBool = words[5] == "1";
+        move.directions = words[6] == "-" ? new List<int>() : words[6].Split(',').Select(int.Parse).ToList();
+        return move;
+    }
+
     /// <summary>
     /// Starts the logged game anew. With applyMoves its moves are made at once; otherwise they wait
-    /// in notLoadedMoves for the game screen to play them out, and stay in the log.
+    /// in notLoadedMoves for the game screen to play them out, and stay in the log. Without a log
+    /// the running game stays as it is.
     /// </summary>
     public static void loadGameFromLog(string log, bool applyMoves)
     {
+        if (string.IsNullOrEmpty(log))
+        {
+            return;
+        }
         Board.MapType mapType = Board.MapType.MAP_000_USA;
         bool baseMode = false;
         List<PlayerSetupList> players = new List<PlayerSetupList>();
@@ -71,11 +91,7 @@ public class GameStateSingleton
                     players.Add(new PlayerSetupList(string.Join(" ", words.Skip(3)), words[2] == "1", (PlayerInfo.PlayerColor)int.Parse(words[1])));
                     break;
                 case "move":
-                    InfoMove move = new InfoMove((InfoMove.MooveType)Enum.Parse(typeof(InfoMove.MooveType), words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
-                    move.specialVal1 = int.Parse(words[5]);
-                    move.specialBool = words[6] == "1";
-                    move.directions = words[7] == "-" ? new List<int>() : words[7].Split(',').Select(int.Parse).ToList();
-                    moves.Add(move);
+                    moves.Add(parseMove(string.Join(" ", words.Skip(1))));
                     break;
             }
         }
@@ -95,31 +111,45 @@ public class GameStateSingleton
     }
 
     /// <summary>
-    /// Starts the game of the room the player is in: its map and rules, its players in the order
-    /// they came, each with the pawn colour taken (or the first one left), numbered by the room.
+    /// Starts the game of the room the player is in: the game saved in the room, replayed, or a new
+    /// one of its map and rules with its players in the order they came, each with the pawn colour
+    /// taken (or the first one left). Players are numbered by the room; the local ones' moves go
+    /// out to the room, and in test mode ("MultiplayerTest" 1 in the settings) an AI plays them.
     /// </summary>
     public static void LoadGameFromRoom(bool flag)
     {
         MultiplayerHelper helper = MultiplayerHelper.MultiplayerHelperInstance;
         List<MultiplayerHelper.MultiplayerPlayerInfo> members = helper.GetMultiplayerPlayersInfoList();
-        List<PlayerInfo.PlayerColor> free = Enumerable.Range(1, 6).Select(c => (PlayerInfo.PlayerColor)c).Where(c => !members.Any(m => m.PlayerPawnColor == c)).ToList();
-        List<PlayerSetupList> players = new List<PlayerSetupList>();
-        foreach (MultiplayerHelper.MultiplayerPlayerInfo member in members)
+        string savedLog = helper.GetSavedGameOfCurrentRoom();
+        if (savedLog != null)
         {
-            PlayerInfo.PlayerColor color = member.PlayerPawnColor;
-            if (color == PlayerInfo.PlayerColor.None)
-            {
-                color = free[0];
-                free.RemoveAt(0);
-            }
-            players.Add(new PlayerSetupList(member.Nickname, false, color));
+            loadGameFromLog(savedLog, false);
         }
-        GameState game = newGame(players, helper.GetMapTypeOfCurrentGame(), helper.HasCurrentGameBaseRules());
-        for (int i = 0; i < members.Count; i++)
+        else
         {
-            game.playersOrderInfo[i].playerNumber = members[i].ActorNumber;
-            game.playersOrderInfo[i].isLocal = members[i].IsLocal;
+            List<PlayerInfo.PlayerColor> free = Enumerable.Range(1, 6).Select(c => (PlayerInfo.PlayerColor)c).Where(c => !members.Any(m => m.PlayerPawnColor == c)).ToList();
+            List<PlayerSetupList> players = new List<PlayerSetupList>();
+            foreach (MultiplayerHelper.MultiplayerPlayerInfo member in members)
+            {
+                PlayerInfo.PlayerColor color = member.PlayerPawnColor;
+                if (color == PlayerInfo.PlayerColor.None)
+                {
+                    color = free[0];
+                    free.RemoveAt(0);
+                }
+                players.Add(new PlayerSetupList(member.Nickname, false, color));
+            }
+            newGame(players, helper.GetMapTypeOfCurrentGame(), helper.HasCurrentGameBaseRules());
+        }
+        GameState game = instance;
+        foreach (PlayerInfo player in game.playersOrderInfo)
+        {
+            MultiplayerHelper.MultiplayerPlayerInfo member = members.FirstOrDefault(m => m.Nickname == player.name);
+            player.playerNumber = member != null ? member.ActorNumber : -1;
+            player.isLocal = member != null && member.IsLocal;
         }
         game.IsMultiplayerGame = true;
+        game.IsMultiplayerTest = UnityEngine.PlayerPrefs.GetInt("MultiplayerTest", 0) == 1;
+        game.MoveMade += helper.SendMove;
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// with their players (ready, pawn colour), the start of the game, and the events that bring the
 /// room's changes and the other players' moves. It lives on its own object that stays across
 /// scenes and services the client every frame. Room properties: n name, m map, v basic rules,
-/// p password, MaxPlayers, s started; player properties: r ready, c pawn colour.
+/// p password, MaxPlayers, s started, log the saved game; player properties: r ready, c pawn colour.
 /// </summary>
 public class MultiplayerHelper : MonoBehaviour
 {
@@ -281,6 +281,7 @@ public class MultiplayerHelper : MonoBehaviour
         client.OnOtherPlayerAbandonRoom += (s, e) => raiseJoined(OnOtherPlayerLeft);
         client.OnPropertiesUpdated += OnPropertiesUpdated;
         client.OnOpenSavedGamesListUpdate += (s, list) => OnGamesListRecived?.Invoke(this, client.SavedGames, list);
+        client.OnCustomSteamEvent += OnCustomSteamEvent;
         client.OnDisconnect += OnConnectionLost;
         client.OnErrorEstablishingPhotonConnection += OnConnectionLost;
         return client.Connect(login, password);
@@ -347,16 +348,140 @@ public class MultiplayerHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends a local player's goods move to the room; nothing to send outside a room, as when a
+    /// Sends a local player's delivery to the room; nothing to send outside a room, as when a
     /// logged game replays.
     /// </summary>
     public void MoveGoods(InfoMove infoMove)
     {
-        if (!IsConnectedAndInRoom)
+        if (IsConnectedAndInRoom)
+        {
+            client.OpRaiseEvent(goodsEvent, new object[] { client.LocalPlayer.ID, GameStateSingleton.moveText(infoMove) });
+        }
+    }
+
+    private const byte loanEvent = 1, bidEvent = 2, tileEvent = 3, buildEvent = 4, goodsEvent = 5, pointsEvent = 6, surrenderEvent = 7;
+    private readonly List<InfoMove> buildMoves = new List<InfoMove>();
+    private InfoMove goodsMove;
+    private bool firstChoiceMadeByDeliverer;
+    private bool sendingMoves = true;
+
+    /// <summary>
+    /// Sends a move a local player made to the room, as one of the game's events: a build turn goes
+    /// as its list of moves, a goods move once it ends (a delivery goes by MoveGoods). Replayed
+    /// moves and the other players' moves are not sent. The room keeps the game saved.
+    /// </summary>
+    public void SendMove(InfoMove move, int playersOrderInfoIndex)
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        PlayerInfo player = gameState.playersOrderInfo[playersOrderInfoIndex];
+        if (move.mooveType == InfoMove.MooveType.VPOrIncome)
+        {
+            firstChoiceMadeByDeliverer = false;
+        }
+        if (!gameState.saveToLog || !player.isLocal || !IsConnectedAndInRoom || !sendingMoves)
         {
             return;
         }
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        switch (move.mooveType)
+        {
+            case InfoMove.MooveType.Buy:
+                client.OpRaiseEvent(loanEvent, new object[] { player.playerNumber, move.val });
+                break;
+            case InfoMove.MooveType.Bid:
+                client.OpRaiseEvent(bidEvent, new object[] { player.playerNumber, move.val });
+                break;
+            case InfoMove.MooveType.SelectAction:
+                client.OpRaiseEvent(tileEvent, new object[] { player.playerNumber, move.val });
+                break;
+            case InfoMove.MooveType.Build:
+            case InfoMove.MooveType.BuildUrbanization:
+            case InfoMove.MooveType.BuildCityGrowth:
+            case InfoMove.MooveType.BuildBaronsToken:
+                buildMoves.Add(move);
+                break;
+            case InfoMove.MooveType.EndTurnBuild:
+                buildMoves.Add(move);
+                client.OpRaiseEvent(buildEvent, new object[] { player.playerNumber, buildMoves.Select(m => (object)GameStateSingleton.moveText(m)).ToArray() });
+                buildMoves.Clear();
+                break;
+            case InfoMove.MooveType.MooveGoods:
+                goodsMove = move;
+                break;
+            case InfoMove.MooveType.EndTurnMove:
+                if (goodsMove == null || goodsMove.specialBool)
+                {
+                    client.OpRaiseEvent(goodsEvent, new object[] { player.playerNumber, GameStateSingleton.moveText(goodsMove ?? move) });
+                }
+                goodsMove = null;
+                break;
+            case InfoMove.MooveType.VPOrIncome:
+                client.OpRaiseEvent(pointsEvent, new object[] { player.playerNumber, move.specialBool });
+                break;
+            case InfoMove.MooveType.Bankrupt:
+                client.OpRaiseEvent(surrenderEvent, new object[] { move.val });
+                break;
+        }
+        SaveGameRemote();
+    }
+
+    /// <summary>The other players' moves, from the room's events.</summary>
+    private void OnCustomSteamEvent(object sender, EventData photonEvent)
+    {
+        object[] data = (object[])photonEvent[ParameterCode.Data];
+        switch (photonEvent.Code)
+        {
+            case loanEvent:
+                OnOtherPlayerTookLoan?.Invoke(this, (int)data[0], (int)data[1]);
+                break;
+            case bidEvent:
+                OnOtherPlayerBid?.Invoke(this, (int)data[0], (int)data[1]);
+                break;
+            case tileEvent:
+                OnOtherPlayerChooseActionTile?.Invoke(this, (int)data[0], (GameState.ActionKeyType)(int)data[1]);
+                break;
+            case buildEvent:
+                OnOtherPlayerMadeBuildMove?.Invoke(this, (int)data[0], ((object[])data[1]).Select(m => GameStateSingleton.parseMove((string)m)).ToList());
+                break;
+            case goodsEvent:
+                InfoMove goods = GameStateSingleton.parseMove((string)data[1]);
+                firstChoiceMadeByDeliverer = goods.mooveType == InfoMove.MooveType.MooveGoods && !goods.specialBool && goods.specialVal1 == 0;
+                OnOtherPlayerMovedGoods?.Invoke(this, (int)data[0], goods);
+                break;
+            case pointsEvent:
+                OnOtherPlayerChoseIncomeOrVictoryPoints?.Invoke(this, (int)data[0], (bool)data[1]);
+                break;
+            case surrenderEvent:
+                OnOtherPlayerSurrender?.Invoke(this, (int)data[0]);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// After another player's AI delivered (specialVal1 0, as AIHelp sends it), that player's game
+    /// chose the first points itself, as AIHelp does; this game makes the same choice for its local
+    /// chooser and does not send it. False when there is no such choice to make.
+    /// </summary>
+    public bool MakeFirstChoiceOfRemoteAiDelivery()
+    {
+        GameState gameState = GameStateSingleton.getInstance();
+        if (!firstChoiceMadeByDeliverer || !gameState.isChoosingIncomeOrPoints)
+        {
+            return false;
+        }
+        InfoMove choice = new InfoMove(InfoMove.MooveType.VPOrIncome, 0, 0, 0);
+        choice.specialVal1 = gameState.currentPlayer;
+        choice.specialBool = gameState.ai_increaseVictoryPoints(0, gameState.current.playerNumber);
+        sendingMoves = false;
+        gameState.makeMove(choice);
+        sendingMoves = true;
+        Setloan.currentPlayer++;
+        return true;
+    }
+
+    /// <summary>The move log of the game saved in the current room, or null.</summary>
+    public string GetSavedGameOfCurrentRoom()
+    {
+        return room == null ? null : room.CustomProperties["log"] as string;
     }
 
     /// <summary>Asks for the games of this player and the rooms waiting for players.</summary>
@@ -370,9 +495,13 @@ public class MultiplayerHelper : MonoBehaviour
         return client != null && client.OpWebRpc("GetGameList", null) && client.OpWebRpc("GetOpenGameList", null);
     }
 
+    /// <summary>Saves the running game's log in the current room, to be loaded again from it.</summary>
     public void SaveGameRemote()
     {
-        throw new System.NotImplementedException("Online game: the other players' moves are played out, surrender, save and load a game in its room");
+        if (IsConnectedAndInRoom && GameStateSingleton.getInstance() != null)
+        {
+            client.OpSetCustomPropertiesOfRoom(new Hashtable { { "log", GameStateSingleton.saveGameToLog() } });
+        }
     }
 
     /// <summary>

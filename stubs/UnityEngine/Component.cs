@@ -158,5 +158,12 @@ namespace UnityEngine
             coroutine.Step();
             return coroutine;
         }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine coroutine in Scene.coroutines)
+                if (coroutine.owner == this)
+                    coroutine.done = true;
+        }
     }
 }
