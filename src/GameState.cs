@@ -60,7 +60,15 @@ public class GameState
         get { return isRoomGame || (notLoadedMoves != null && notLoadedMoves.Count > 0); }
         set { isRoomGame = value; }
     }
-    public bool IsMultiplayerTest;
+    /// <summary>
+    /// In a room's game, an AI plays the local player; not while a logged game replays, whose
+    /// moves all come in as the room's moves do.
+    /// </summary>
+    public bool IsMultiplayerTest
+    {
+        get { return isTestGame && !(notLoadedMoves != null && notLoadedMoves.Count > 0); }
+        set { isTestGame = value; }
+    }
     public List<InfoMove> notLoadedMoves;
     public PlayerInfo[] playersOrderInfo;
     public RailsDictionary railsDictionary = new RailsDictionary();
@@ -81,6 +89,7 @@ public class GameState
     public List<InfoMove> log = new List<InfoMove>();
 
     private bool isRoomGame;
+    private bool isTestGame;
     private List<int> actingOrder = new List<int>();
     private int acting;
     private List<int> bidders;

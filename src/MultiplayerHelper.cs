@@ -348,12 +348,12 @@ public class MultiplayerHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends a local player's delivery to the room; nothing to send outside a room, as when a
+    /// Sends a local player's delivery to the room; nothing to send outside a room, or while a
     /// logged game replays.
     /// </summary>
     public void MoveGoods(InfoMove infoMove)
     {
-        if (IsConnectedAndInRoom)
+        if (IsConnectedAndInRoom && GameStateSingleton.getInstance().saveToLog)
         {
             client.OpRaiseEvent(goodsEvent, new object[] { client.LocalPlayer.ID, GameStateSingleton.moveText(infoMove) });
         }
