@@ -175,15 +175,7 @@ public static class Example
     /// <summary>An object found by name or path, active or not.</summary>
     public static GameObject Find(string path)
     {
-        string[] names = path.Split('/');
-        return Host.Objects().FirstOrDefault(go =>
-        {
-            Transform t = go.transform;
-            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.name != names[i])
-                    return false;
-            return true;
-        });
+        return Host.Find(path);
     }
 
     private static string Describe(string path)

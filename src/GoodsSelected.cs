@@ -16,9 +16,6 @@ public class GoodsSelected : MonoBehaviour
     public static float startTime;
     public static GameObject[] trackDirectionButtons;
 
-    /// <summary>The town (row, column) and good of the move in progress.</summary>
-    public static int movingRow, movingColumn, movingGood;
-
     private const float speed = 10f;
     private static readonly Vector3 normalScale = new Vector3(0.034f, 0.034f, 0.034f);
 
@@ -79,12 +76,12 @@ public class GoodsSelected : MonoBehaviour
         animatingAi = false;
     }
 
-    /// <summary>Starts a move of good goodIndex from the town at column indY, row indX.</summary>
+    /// <summary>
+    /// Starts a move of good goodIndex from the town at column indY, row indX: the way back for a
+    /// cancel starts empty.
+    /// </summary>
     public static void setMovement(int indY, int indX, int goodIndex, Transform goodTransform)
     {
-        movingColumn = indY;
-        movingRow = indX;
-        movingGood = goodIndex;
         revertGoodsPos = new List<List<Vector3[]>>();
     }
 }

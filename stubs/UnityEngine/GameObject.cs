@@ -132,9 +132,15 @@ namespace UnityEngine
         /// </summary>
         public static GameObject Find(string name)
         {
+            return FindIn(Scene.AllActive(), name);
+        }
+
+        /// <summary>The first of the objects whose name or path ("A/B", "/A/B" from a root) is that.</summary>
+        internal static GameObject FindIn(IEnumerable<GameObject> objects, string name)
+        {
             bool anchored = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in Scene.AllActive())
+            foreach (GameObject go in objects)
             {
                 if (go.name == parts[parts.Length - 1] && MatchesPath(go, parts, anchored))
                     return go;

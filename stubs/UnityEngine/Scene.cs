@@ -105,23 +105,33 @@ namespace UnityEngine
         /// <summary>Calls the most derived parameterless method of that name; an IEnumerator result runs as a coroutine.</summary>
         internal static void Call(Behaviour b, string method)
         {
-            for (Type t = b.GetType(); t != typeof(Behaviour); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m == null)
-                    continue;
-                try
-                {
-                    object result = m.Invoke(b, null);
-                    if (result is IEnumerator routine)
-                        ((MonoBehaviour)b).StartCoroutine(routine);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Report(e.InnerException);
-                }
+            MethodInfo m = Lookup(b.GetType(), method);
+            if (m == null)
                 return;
+            try
+            {
+                object result = m.Invoke(b, null);
+                if (result is IEnumerator routine)
+                    ((MonoBehaviour)b).StartCoroutine(routine);
             }
+            catch (TargetInvocationException e)
+            {
+                Report(e.InnerException);
+            }
+        }
+
+        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>The most derived parameterless method of that name, looked up once a type.</summary>
+        private static MethodInfo Lookup(Type type, string method)
+        {
+            if (!methods.TryGetValue((type, method), out MethodInfo found))
+            {
+                for (Type t = type; found == null && t != typeof(Behaviour); t = t.BaseType)
+                    found = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                methods[(type, method)] = found;
+            }
+            return found;
         }
 
         /// <summary>As Unity, an exception in a script is logged and the frame goes on.</summary>
