@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -14,12 +15,33 @@ public static class Example
 {
     private static readonly Dictionary<PopUpWindow, string> popUps = new Dictionary<PopUpWindow, string>();
 
+    /// <summary>
+    /// Reads the commands on a thread of their own: while no line is there, frames keep running in
+    /// real time as in the engine; lines that are already there run one after another.
+    /// </summary>
     public static int Main(string[] args)
     {
-        Start(args.Length > 0 ? args[0] : "menu", args.Skip(1).ToArray());
-        string line;
-        while ((line = Console.ReadLine()) != null && Run(line))
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        new Thread(() =>
         {
+            string read;
+            while ((read = Console.ReadLine()) != null)
+                lines.Add(read);
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        Start(args.Length > 0 ? args[0] : "menu", args.Skip(1).ToArray());
+        while (!lines.IsCompleted && !Host.QuitRequested)
+        {
+            string line;
+            if (lines.TryTake(out line, 1))
+            {
+                if (!Run(line))
+                    break;
+            }
+            else if (!lines.IsCompleted)
+            {
+                Host.Frames(1);
+            }
         }
         return 0;
     }
