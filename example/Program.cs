@@ -72,7 +72,8 @@ public static class Example
         else if (scene == "replay")
         {
             GameStateSingleton.loadGameFromLog(File.ReadAllText(options[0]), false);
-            Load("CameraStaging");
+            if (IsMapBought(GameStateSingleton.getInstance().mapType))
+                Load("CameraStaging");
         }
         else
         {
@@ -86,6 +87,8 @@ public static class Example
         Load("menu");
         SaveGam setup = GameObject.Find("BackgroundImg").GetComponent<SaveGam>();
         setup.mapType = options.Length > 0 ? Enum.Parse<Board.MapType>(options[0]) : Board.MapType.MAP_000_USA;
+        if (!IsMapBought(setup.mapType))
+            return;
         setup.baseModeTutorialSelected = options.Contains("basic");
         string[] kinds = options.Skip(1).Where(o => o != "basic").ToArray();
         if (kinds.Length == 0)
@@ -99,6 +102,22 @@ public static class Example
         }
         Host.Click(GameObject.Find("StartBtn"));
         Host.Frames(1);
+    }
+
+    /// <summary>
+    /// Whether the map comes with the game or the store reports it paid; if not, the menu opens the
+    /// store's page as its map list does, and no game starts.
+    /// </summary>
+    private static bool IsMapBought(Board.MapType mapType)
+    {
+        GameMaps map = AddMapListItem.getMapItem(mapType);
+        if (AddMapListItem.IsMapBought(map))
+            return true;
+        if (GameObject.Find("BackgroundImg") == null)
+            Load("menu");
+        GameObject.Find("BackgroundImg").GetComponent<SaveGam>().BuyMap(map);
+        Console.WriteLine("The map " + map.displayMapName + " must be bought before it is played.");
+        return false;
     }
 
     private static void Load(string level)

@@ -6,13 +6,22 @@ public static class Commands
 {
     public static string Output(params string[] commands)
     {
+        return Output(() =>
+        {
+            foreach (string command in commands)
+                Example.Run(command);
+        });
+    }
+
+    /// <summary>What the action prints.</summary>
+    public static string Output(Action action)
+    {
         var output = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(output);
         try
         {
-            foreach (string command in commands)
-                Example.Run(command);
+            action();
         }
         finally
         {

@@ -48,6 +48,7 @@ public class GameScreenTests
     [Fact]
     public void SavedLogReplaysToTheSameScores()
     {
+        Billing.MarkBoughtForTest("596823");
         Example.Start("game", "MAP_E1_03_BELGIUM_LUXEMBOURG", "ai", "ai");
         Commands.PlayToTheEnd();
         string scores = Scores(GameStateSingleton.getInstance());
@@ -64,18 +65,21 @@ public class GameScreenTests
     [Fact]
     public void GameGoesOnWhileTheExampleWaitsForATypedLine()
     {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
         Console.SetIn(new TypedInput("quit"));
-        Console.SetOut(output);
-        try
+        string output = Commands.Output(() => Example.Main(new[] { "game", "MAP_000_USA", "ai", "ai", "ai" }));
+        Assert.Contains("Round 1, AI 1: takes 0 loans", output);
+    }
+
+    [Fact]
+    public void MapThatMustBeBoughtStartsNoGameAndOpensTheStore()
+    {
+        string log = Path.GetTempFileName();
+        File.WriteAllText(log, "map MAP_006_BARONS_UK\nmode standard\nplayer 1 1 AI 1\nplayer 2 1 AI 2\nplayer 3 1 AI 3\n");
+        foreach (string[] start in new[] { new[] { "game", "MAP_006_BARONS_UK", "ai", "ai", "ai" }, new[] { "replay", log } })
         {
-            Example.Main(new[] { "game", "MAP_000_USA", "ai", "ai", "ai" });
+            string shown = Commands.Output(() => Example.Start(start[0], start.Skip(1).ToArray()));
+            Assert.Contains("OpenURL: " + PlatformVerifier.GetAppStoreURL(), shown);
+            Assert.Contains("No game is on the screen.", Commands.Output("seconds 1", "state"));
         }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("Round 1, AI 1: takes 0 loans", output.ToString());
     }
 }
