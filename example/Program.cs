@@ -149,7 +149,7 @@ public static class Example
             case "quit":
                 return false;
             case "click":
-                Console.WriteLine(Host.Click(GameObject.Find(arg)) ? "clicked " + arg : "cannot click " + arg);
+                Console.WriteLine(Host.Click(Find(arg)) ? "clicked " + arg : "cannot click " + arg);
                 break;
             case "key":
                 Host.Key(Enum.Parse<KeyCode>(arg));
@@ -213,10 +213,13 @@ public static class Example
         return new Vector3(Screen.width / 2f + offset.x * pixelsPerUnit, Screen.height / 2f + offset.y * pixelsPerUnit, 0);
     }
 
-    /// <summary>An object found by name or path, active or not.</summary>
+    /// <summary>
+    /// An object found by name or path, the active one first; "Name[2]" names the second of several
+    /// objects that share a name, such as the second line of a list.
+    /// </summary>
     public static GameObject Find(string path)
     {
-        return Host.Find(path);
+        return GameObject.Find(path) ?? Host.Find(path);
     }
 
     private static string Describe(string path)

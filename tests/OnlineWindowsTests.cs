@@ -131,6 +131,21 @@ public class OnlineWindowsTests : IDisposable
     }
 
     [Fact]
+    public void JoiningPlayerTakesAColourOnTheirOwnLine()
+    {
+        SteamPhotonGameClient host = Other("Ann", Room("Friday", Board.MapType.MAP_000_USA, false, ""));
+        Example.Run("click Lobby/OpenRoomsBtn");
+        Until(() => Text("OpenRoomsWindow/Count") == "Open rooms: 1");
+        Example.Run("click OpenRoomsWindow/List/Grid/room1");
+        Until(() => GameObject.Find("RoomWindow") != null);
+        Assert.Contains("cannot click", Output("click RoomWindow/Players/Grid/Player In Room Item/PawnBtn"));
+
+        Output("click RoomWindow/Players/Grid/Player In Room Item[2]/PawnBtn", "click SelectPawnColor Window/Window/Colors/Color5", "wait 1");
+        Assert.Equal("pawn_purple", Example.Find("RoomWindow/Players/Grid/Player In Room Item[2]/PawnBtn/Pawn").GetComponent<UISprite>().spriteName);
+        Until(() => Equals((int)PlayerInfo.PlayerColor.colorP5, host.CurrentRoom.Players[2].CustomProperties["c"]));
+    }
+
+    [Fact]
     public void ResetPasswordSendsTheEmailOrSaysWhyNot()
     {
         Example.Run("click Lobby/ResetPasswordBtn");

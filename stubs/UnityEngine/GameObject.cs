@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: game objects and their components.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -138,14 +139,19 @@ namespace UnityEngine
         /// <summary>The first of the objects whose name or path ("A/B", "/A/B" from a root) is that.</summary>
         internal static GameObject FindIn(IEnumerable<GameObject> objects, string name)
         {
+            return FindAllIn(objects, name).FirstOrDefault();
+        }
+
+        /// <summary>The objects whose name or path is that, in the order given.</summary>
+        internal static IEnumerable<GameObject> FindAllIn(IEnumerable<GameObject> objects, string name)
+        {
             bool anchored = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject go in objects)
             {
                 if (go.name == parts[parts.Length - 1] && MatchesPath(go, parts, anchored))
-                    return go;
+                    yield return go;
             }
-            return null;
         }
 
         private static bool MatchesPath(GameObject go, string[] parts, bool anchored)
