@@ -165,12 +165,7 @@ public class GamePlay : MonoBehaviour
         finishBtn.SetActive(phase == GameState.GamePhase.BuildTrack || phase == GameState.GamePhase.MoveGoods);
         finishBtn.GetComponent<UIButton>().isEnabled = human && !gameState.isChoosingIncomeOrPoints;
         phaseLabel.text = "Round " + gameState.round + ", " + phase + ": " + gameState.current.name + (gameState.isChoosingIncomeOrPoints ? " chooses income or points" : "");
-        for (int i = 0; i < playerLabels.Length; i++)
-        {
-            PlayerInfo player = i < gameState.playersOrderInfo.Length ? gameState.playersOrderInfo[i] : null;
-            playerLabels[i].text = player == null ? "" : player.name + ": money " + player.moneyCount + ", income " + player.incomeLevel
-                + ", points " + player.victoryPoints + ", locomotive " + player.locomotive + (player.isBankrupt ? ", bankrupt" : "");
-        }
+        showPlayers(gameState);
         switch (phase)
         {
             case GameState.GamePhase.PlayerOrder:
@@ -429,7 +424,8 @@ public class GamePlay : MonoBehaviour
         for (; printedMoves < gameState.log.Count; printedMoves++)
         {
             InfoMove move = gameState.log[printedMoves];
-            string name = move.mooveType == InfoMove.MooveType.VPOrIncome ? gameState.playersOrderInfo[move.specialVal1].name : moverName;
+            string name = move.mooveType == InfoMove.MooveType.VPOrIncome ? gameState.playersOrderInfo[move.specialVal1].name
+                : move.mooveType == InfoMove.MooveType.Bankrupt ? gameState.playersOrderInfo[move.val].name : moverName;
             Debug.Log("Round " + moverRound + ", " + name + ": " + describe(move));
         }
     }
@@ -453,6 +449,17 @@ public class GamePlay : MonoBehaviour
         }
     }
 
+    /// <summary>One line a player: money, income, points and locomotive.</summary>
+    private void showPlayers(GameState gameState)
+    {
+        for (int i = 0; i < playerLabels.Length; i++)
+        {
+            PlayerInfo player = i < gameState.playersOrderInfo.Length ? gameState.playersOrderInfo[i] : null;
+            playerLabels[i].text = player == null ? "" : player.name + ": money " + player.moneyCount + ", income " + player.incomeLevel
+                + ", points " + player.victoryPoints + ", locomotive " + player.locomotive + (player.isBankrupt ? ", bankrupt" : "");
+        }
+    }
+
     private void showEnd(GameState gameState)
     {
         foreach (GameObject canvas in new[] { loanCanvas, bidCanvas, actionCanvas, railPanel, upgradeButton, tracksLeftLabel, finishBtn })
@@ -461,7 +468,9 @@ public class GamePlay : MonoBehaviour
         }
         itvpCanvas.alpha = 0f;
         PlayerInfo winner = gameState.winner();
-        Debug.Log("Game over. Winner: " + winner.name);
+        phaseLabel.text = "Game over. Winner: " + winner.name;
+        Debug.Log(phaseLabel.text);
+        showPlayers(gameState);
         foreach (PlayerInfo player in gameState.playersOrderInfo)
         {
             Debug.Log(player.name + ": " + player.victoryPoints + " victory points, " + player.moneyCount + " money, income " + player.incomeLevel + (player.isBankrupt ? ", bankrupt" : ""));

@@ -424,9 +424,13 @@ public class MultiplayerHelper : MonoBehaviour
         SaveGameRemote();
     }
 
-    /// <summary>The other players' moves, from the room's events.</summary>
+    /// <summary>The other players' moves, from the room's events; none is played out once the game is over.</summary>
     private void OnCustomSteamEvent(object sender, EventData photonEvent)
     {
+        if (GameStateSingleton.getInstance() != null && GameStateSingleton.getInstance().gameEnded)
+        {
+            return;
+        }
         object[] data = (object[])photonEvent[ParameterCode.Data];
         switch (photonEvent.Code)
         {

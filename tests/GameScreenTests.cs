@@ -42,6 +42,9 @@ public class GameScreenTests
         Assert.Contains(": delivers a good ", output);
         Assert.Contains(": takes victory points", output);
         Assert.NotNull(VectorMap.mappedRails.Cast<GameObject>().FirstOrDefault(rail => rail != null));
+        string state = Commands.Output("state");
+        foreach (PlayerInfo player in game.playersOrderInfo)
+            Assert.Contains(player.name + ": money " + player.moneyCount + ", income " + player.incomeLevel + ", points " + player.victoryPoints, state);
         Assert.Empty(Host.Exceptions);
     }
 

@@ -23,13 +23,12 @@ public class OnlineGameTests : IDisposable
         Environment.SetEnvironmentVariable("PHOTON_SERVER", null);
     }
 
-    [Fact]
-    public void OtherPlayersMovesArePlayedOutSurrenderEndsItAndTheGameIsSavedInTheRoom()
+    /// <summary>The local player creates a room, a guest joins it and the local player starts the game.</summary>
+    private static SteamPhotonGameClient StartWithGuest(List<object[]> received)
     {
         Example.Start("lobby");
         Commands.Output("click Lobby/LoginBtn", "wait 0.5", "click Lobby/CreateRoomBtn", "wait 0.5", "click Lobby/ReadyBtn");
         var guest = new SteamPhotonGameClient();
-        var received = new List<object[]>();
         guest.OnCustomSteamEvent += (s, e) => received.Add(new object[] { e.Code, e[ExitGames.Client.Photon.LoadBalancing.ParameterCode.Data] });
         guest.Connect("Guest", "TEST_PASSWORD");
         OnlineTests.Until(() => guest.LocalPlayer.UserId != null, guest);
@@ -39,6 +38,14 @@ public class OnlineGameTests : IDisposable
         OnlineTests.Until(() => MultiplayerHelper.MultiplayerHelperInstance.CanGameBeStartedByLocalPlayer(), guest);
         Example.Run("click Lobby/StartBtn");
         OnlineTests.Until(() => GameObject.Find("PhaseTxt") != null, guest);
+        return guest;
+    }
+
+    [Fact]
+    public void OtherPlayersMovesArePlayedOutSurrenderEndsItAndTheGameIsSavedInTheRoom()
+    {
+        var received = new List<object[]>();
+        SteamPhotonGameClient guest = StartWithGuest(received);
         GameState game = GameStateSingleton.getInstance();
 
         Example.Run("click LoanCanvas/LoanBtn");
@@ -61,5 +68,21 @@ public class OnlineGameTests : IDisposable
         GameStateSingleton.LoadGameFromRoom(true);
         Assert.Equal(2, GameStateSingleton.getInstance().notLoadedMoves.Count);
         Assert.Equal(2, GameStateSingleton.getInstance().playersOrderInfo[1].playerNumber);
+    }
+
+    [Fact]
+    public void SurrenderIsLoggedUnderItsPlayerAndNoMoveIsPlayedOutAfterTheEnd()
+    {
+        SteamPhotonGameClient guest = StartWithGuest(new List<object[]>());
+        GameState game = GameStateSingleton.getInstance();
+        Commands.Output("frames 1", "click LoanCanvas/LoanBtn", "frames 1");
+        Assert.Contains("Round 1, TestUserOne: goes bankrupt", Commands.Output("click SurrenderBtn", "frames 1"));
+        Assert.True(game.gameEnded);
+
+        int moves = game.log.Count;
+        guest.OpRaiseEvent(1, new object[] { 2, 1 });
+        Commands.Output("wait 1");
+        Assert.Equal(moves, game.log.Count);
+        Assert.Empty(Host.Exceptions);
     }
 }
