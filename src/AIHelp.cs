@@ -962,7 +962,8 @@ public class AIHelp : MonoBehaviour
 		TweenScale.Begin(city, 0.3f, Vector3.one);
 		city.GetComponent<Canvas>().sortingOrder = 2;
 		yield return new WaitForSeconds(0.3f);
-		gamePlay.InsertColorBlindModeCityTokenIfNeeded(hex);
+		// hex is the village as it was before the move; the new city's colour is on the board.
+		gamePlay.InsertColorBlindModeCityTokenIfNeeded(gameState.board.getBoardFieldHex(hex.indX, hex.indY));
 		gamePlay.addTokens(hex, true);
 		FinishTurn.RemovePawnsAt(newerY, newerX);
 		// A new city continues to the goods step with the same move.
@@ -1411,43 +1412,43 @@ public class AIHelp : MonoBehaviour
 
 		if (railName != null)
 		{
-			// Built once on first use and shared by all instances. "- (Clone)" maps to the same
-			// entry as "T11 (Clone)".
+			// Built once on first use and shared by all instances. "-(Clone)" maps to the same
+			// entry as "T11(Clone)".
 			if (null == _railNamesDict)
 			{
 				_railNamesDict = new Dictionary<string, int>(31)
 				{
-					{"RedCityTrack (Clone)", 0},
-					{"YellowCityTrack (Clone)", 1},
-					{"PurpleCityTrack (Clone)", 2},
-					{"BlueCityTrack (Clone)", 3},
-					{"GreyCityTrack (Clone)", 4},
-					{"21-22 (Clone)", 5},
-					{"22-21 (Clone)", 6},
-					{"T21-T22 (Clone)", 7},
-					{"T22-T21 (Clone)", 8},
-					{"23-T23 (Clone)", 9},
-					{"T23-23 (Clone)", 10},
-					{"T11 (Clone)", 11},
-					{"- (Clone)", 11},
-					{"42-T41 (Clone)", 12},
-					{"T41-42 (Clone)", 13},
-					{"T31-T34 (Clone)", 14},
-					{"T34-T31 (Clone)", 15},
-					{"T42-41 (Clone)", 16},
-					{"41-T42 (Clone)", 17},
-					{"43-T43 (Clone)", 18},
-					{"T43-43 (Clone)", 19},
-					{"T32-T33 (Clone)", 20},
-					{"T33-T32 (Clone)", 21},
-					{"44-45 (Clone)", 22},
-					{"45-44 (Clone)", 23},
-					{"44-47 (Clone)", 24},
-					{"47-44 (Clone)", 25},
-					{"47-46 (Clone)", 26},
-					{"46-47 (Clone)", 27},
-					{"45-46 (Clone)", 28},
-					{"46-45 (Clone)", 29},
+					{"RedCityTrack(Clone)", 0},
+					{"YellowCityTrack(Clone)", 1},
+					{"PurpleCityTrack(Clone)", 2},
+					{"BlueCityTrack(Clone)", 3},
+					{"GreyCityTrack(Clone)", 4},
+					{"21-22(Clone)", 5},
+					{"22-21(Clone)", 6},
+					{"T21-T22(Clone)", 7},
+					{"T22-T21(Clone)", 8},
+					{"23-T23(Clone)", 9},
+					{"T23-23(Clone)", 10},
+					{"T11(Clone)", 11},
+					{"-(Clone)", 11},
+					{"42-T41(Clone)", 12},
+					{"T41-42(Clone)", 13},
+					{"T31-T34(Clone)", 14},
+					{"T34-T31(Clone)", 15},
+					{"T42-41(Clone)", 16},
+					{"41-T42(Clone)", 17},
+					{"43-T43(Clone)", 18},
+					{"T43-43(Clone)", 19},
+					{"T32-T33(Clone)", 20},
+					{"T33-T32(Clone)", 21},
+					{"44-45(Clone)", 22},
+					{"45-44(Clone)", 23},
+					{"44-47(Clone)", 24},
+					{"47-44(Clone)", 25},
+					{"47-46(Clone)", 26},
+					{"46-47(Clone)", 27},
+					{"45-46(Clone)", 28},
+					{"46-45(Clone)", 29},
 				};
 			}
 

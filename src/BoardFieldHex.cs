@@ -165,7 +165,6 @@ public class BoardFieldHex
 		}
 
 		isActiveToStart = hexToCopy.isActiveToStart; //FARM
-		canMoveFromThisForeignHex = hexToCopy.canMoveFromThisForeignHex; //KIDNAP
 
 		connectionsGraphVertex = hexToCopy.connectionsGraphVertex;
 	}

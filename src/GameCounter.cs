@@ -42,7 +42,7 @@ MonoBehaviour
 
 			// The increase arrow is enabled only when the player's money covers the minimum bid.
 			// Otherwise it keeps whatever state it had.
-			if (gameState.playersOrderInfo[gameState.currentPlayer].moneyCount >= gameState.currentBidMinimumLevel){
+			if (gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney() >= gameState.currentBidMinimumLevel){
 				GameObject.Find("BidCanvas/IncreaseArrow").GetComponent<UIButton>().isEnabled = gameState.playersOrderInfo[gameState.currentPlayer].IsHumanAndLocal;
 			}
 			transform.GetComponent<UILabel>().text = passedValue;
@@ -53,7 +53,7 @@ MonoBehaviour
 	{
 		GameState gameState = GameStateSingleton.getInstance();
 
-		if (gameState.playersOrderInfo[gameState.currentPlayer].moneyCount >= gameState.currentBidMinimumLevel)
+		if (gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney() >= gameState.currentBidMinimumLevel)
 		{
 			transform.GetComponent<UILabel>().text = gameState.currentBidMinimumLevel.ToString();
 
@@ -155,7 +155,7 @@ MonoBehaviour
 		}
 		else if(transform.GetComponent<UILabel>().text == bidedValue)
 		{
-			if (gameState.currentBidMinimumLevel <= gameState.playersOrderInfo[gameState.currentPlayer].moneyCount)
+			if (gameState.currentBidMinimumLevel <= gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney())
 			{
 				transform.GetComponent<UILabel>().text = gameState.currentBidMinimumLevel.ToString();
 			}

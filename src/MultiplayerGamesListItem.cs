@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One room of the open rooms list: its name, map, rules, players and a lock when it has a
-/// password. A click on it raises OnGameSelected with the room's id and password. The item is named
+/// password. A click on it raises OnGameSelected with the room's id and password mark. The item is named
 /// after the room's id.
 /// </summary>
 public class MultiplayerGamesListItem : MonoBehaviour

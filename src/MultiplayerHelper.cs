@@ -220,9 +220,10 @@ public class MultiplayerHelper : MonoBehaviour
         return room != null && Equals(client.LocalPlayer.CustomProperties["r"], true);
     }
 
-    public bool JoinToRoom(string roomName)
+    /// <summary>Asks to join the room, with its password when it has one.</summary>
+    public bool JoinToRoom(string roomName, string password = null)
     {
-        return client != null && client.OpJoinRoom(roomName);
+        return client != null && client.OpJoinRoom(roomName, password);
     }
 
     /// <summary>Leaves the room to come back later, or abandons it for good.</summary>

@@ -119,7 +119,7 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
     private string IDOfRoomToJoin;
 
     /// <summary>
-    /// Password of room that user tring to join. Used if password is accepted.
+    /// Password mark of room that user tring to join, as the list gives it. The server checks the typed password.
     /// </summary>
     private string passwordToRoomToJoin;
 
@@ -335,15 +335,9 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
         StartCoroutine(PopUpWindow.CloseWindowAnimation(passwordPopUpWindow, false));
         passwordInput.isSelected = false;
 
-        if (passwordInput.value.Equals(passwordToRoomToJoin))
-        {
-            passwordInput.value = string.Empty;
-            joinToRoom(IDOfRoomToJoin);
-        }
-        else
-        {
-            ShowOperationFailedPopUpWithServerErrorMessage(Localization.Get("PasswordNotMatchKey"));
-        }
+        // The server checks the password; a wrong one comes back as a join error.
+        joinToRoom(IDOfRoomToJoin, passwordInput.value);
+        passwordInput.value = string.Empty;
     }
 
     /// <summary>
@@ -479,9 +473,10 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
     /// Joins to selected room with open game.
     /// </summary>
     /// <param name="roomID">ID of selected room.</param>
-    private void joinToRoom(string roomID)
+    /// <param name="password">Password typed for the room, if it has one.</param>
+    private void joinToRoom(string roomID, string password = null)
     {
-        bool operationStarted = MultiplayerHelper.MultiplayerHelperInstance.JoinToRoom(roomID);
+        bool operationStarted = MultiplayerHelper.MultiplayerHelperInstance.JoinToRoom(roomID, password);
         ShowLoadingOrInternetConnectionProblemPopUp(operationStarted);
         lastRequestedRoomID = operationStarted ? roomID : null;
     }
@@ -490,7 +485,7 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
     /// Shows pop up window with password input where user should type correct password in order to log in to game.
     /// </summary>
     /// <param name="roomID">ID of selected room.</param>
-    /// <param name="password">Password of selected room.</param>
+    /// <param name="password">Password mark of selected room.</param>
     private void showPasswordToRoom(string roomID, string password)
     {
         StartCoroutine(PopUpWindow.ShowWindowAnimation(passwordPopUpWindow));
@@ -612,7 +607,9 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
             StartCoroutine(resetOpenRoomsScrollPositionWithDelay(0.1f));
         lastOpenRoomsCount = currentList.Count;
 
-        CloseLoadingPopUpWindow();
+        // A join or a session renewal still waiting keeps its loading pop-up.
+        if (lastRequestedRoomID == null && !SessionManager.Instance.IsSessionRenewing)
+            CloseLoadingPopUpWindow();
     }
 
     /// <summary>
@@ -664,8 +661,9 @@ public class MultiplayerOpenRoomsWindow : MultiplayerWindowTemplate
             MultiplayerHelper.MultiplayerHelperInstance.OnGamesListRecived -= OnGamesListRecived;
             MultiplayerHelper.MultiplayerHelperInstance.OnJoined -= OnJoinedToRoom;
             MultiplayerHelper.MultiplayerHelperInstance.OnCreateOrJoinToRoomFailed -= OnJoinedError;
-
-            SessionManager.Instance.OnRenewSessionnResult -= OnRenewSessionnResult;
         }
+
+        if (SessionManager.IsInstanceActive)
+            SessionManager.Instance.OnRenewSessionnResult -= OnRenewSessionnResult;
     }
 }

@@ -42,14 +42,14 @@ public class PlayerInRoomListItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ready state lives only in the check sprite's visibility. It also reads false while this
-    /// row's hierarchy is inactive.
+    /// Ready state lives only in the check sprite's own active state, whether or not this row's
+    /// hierarchy is active.
     /// </summary>
     public bool IsReadyToPlay
     {
         get
         {
-            return this.checkSprite.gameObject.activeInHierarchy;
+            return this.checkSprite.gameObject.activeSelf;
         }
     }
 

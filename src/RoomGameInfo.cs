@@ -1,6 +1,6 @@
 /// <summary>
-/// What the server tells about an online room or saved game: its names, map, rules, password,
-/// players and whose turn it is.
+/// What the server tells about an online room or saved game: its names, map, rules, whether it has
+/// a password (Password is then a mark, never the password itself), players and whose turn it is.
 /// </summary>
 public class RoomGameInfo
 {

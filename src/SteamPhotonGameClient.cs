@@ -253,8 +253,9 @@ public class SteamPhotonGameClient : ExitGames.Client.Photon.LoadBalancing.LoadB
                 savedGames.Clear();
                 break;
 
-            // A user-limit disconnect is absorbed here without raising an event.
+            // The server's user limit refuses the connection, a connect-time failure.
             case ExitGames.Client.Photon.StatusCode.DisconnectByServerUserLimit:
+                throwOnErrorEstablishConnectionEvent();
                 break;
         }
     }
@@ -402,8 +403,9 @@ public class SteamPhotonGameClient : ExitGames.Client.Photon.LoadBalancing.LoadB
                 Debug.Log("Response SendNotif recived.");
                 object notifObj;
 
-                // The Result dictionary is only logged, one key/value pair per line.
-                if (response.Parameters.TryGetValue("Result", out notifObj))
+                // The Result dictionary is only logged, one key/value pair per line. A null
+                // Parameters counts as no Result.
+                if (response.Parameters != null && response.Parameters.TryGetValue("Result", out notifObj))
                 {
                     Dictionary<string, object> debugInfo = notifObj as Dictionary<string, object>;
                     foreach (var element in debugInfo)

@@ -42,10 +42,32 @@ public class GameScreenTests
         Assert.Contains(": delivers a good ", output);
         Assert.Contains(": takes victory points", output);
         Assert.NotNull(VectorMap.mappedRails.Cast<GameObject>().FirstOrDefault(rail => rail != null));
+        Assert.Equal(game.log.Last(move => move.mooveType == InfoMove.MooveType.Build).val, game.currentRailTail.index);
         string state = Commands.Output("state");
         foreach (PlayerInfo player in game.playersOrderInfo)
             Assert.Contains(player.name + ": money " + player.moneyCount + ", income " + player.incomeLevel + ", points " + player.victoryPoints, state);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void NewCitiesShowTheirColoursNumberInColourBlindMode()
+    {
+        Example.Start("game", "MAP_001_GERMANY", "ai", "ai", "ai", "ai", "ai");
+        PlayerPrefs.SetInt("ColorBlindMode", 1);
+        Commands.PlayToTheEnd();
+
+        GameState game = GameStateSingleton.getInstance();
+        int tokens = 0;
+        for (int row = 0; row < VectorMap.mappedRails.GetLength(0); row++)
+            for (int column = 0; column < VectorMap.mappedRails.GetLength(1); column++)
+            {
+                Transform token = VectorMap.mappedRails[row, column]?.transform.Find("ColorBlindToken");
+                if (token == null)
+                    continue;
+                tokens++;
+                Assert.Equal(((int)game.board.getBoardFieldHex(row, column).cityColor + 1).ToString(), token.GetComponent<UILabel>().text);
+            }
+        Assert.True(tokens > 0);
     }
 
     [Fact]

@@ -69,6 +69,9 @@ public class OnlineWindowsTests : IDisposable
         Other("Ann", Room("Locked game", Board.MapType.MAP_000_USA, false, "secret"));
         Other("Bob", Room("Open game", Board.MapType.MAP_001_GERMANY, true, ""));
         Other("Cid", Room("Bought map", Board.MapType.MAP_006_BARONS_UK, false, ""));
+        Output("click Lobby/RefreshBtn", "wait 1");
+        Assert.DoesNotContain(MultiplayerHelper.MultiplayerHelperInstance.GetOpenRoomsList(), room => room.Password == "secret");
+        Assert.Contains("The password does not match.", Output("click Lobby/JoinOpenRoomBtn", "wait 1"));
         Example.Run("click Lobby/OpenRoomsBtn");
         Until(() => Text("OpenRoomsWindow/Count") == "Open rooms: 3");
         Transform grid = Example.Find("OpenRoomsWindow/List/Grid").transform;
@@ -85,7 +88,7 @@ public class OnlineWindowsTests : IDisposable
 
         Assert.Contains("OpenURL", Output("click OpenRoomsWindow/List/Grid/room3"));
         Output("click OpenRoomsWindow/List/Grid/room1", "type OpenRoomsWindow/PasswordWindow/PasswordInput guess");
-        Assert.Contains("The password does not match.", Output("click OpenRoomsWindow/PasswordWindow/OkBtn"));
+        Assert.Contains("The password does not match.", Output("click OpenRoomsWindow/PasswordWindow/OkBtn", "wait 1"));
         Output("click OpenRoomsWindow/List/Grid/room1", "type OpenRoomsWindow/PasswordWindow/PasswordInput secret", "click OpenRoomsWindow/PasswordWindow/OkBtn");
         Until(() => GameObject.Find("RoomWindow") != null);
         Assert.Equal("Locked game", Text("RoomWindow/Name"));

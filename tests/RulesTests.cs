@@ -148,6 +148,10 @@ public class RulesTests
         Assert.True(graph.checkIfConnectionsAlreadyExist(buffalo, toronto, PlayerInfo.PlayerColor.colorP1));
         Assert.Equal(2, graph.findLink(toronto.connectionsGraphVertex, 2).direction);
         Assert.Single(graph.findLink(toronto.connectionsGraphVertex, 2).track);
+
+        BoardFieldHex copy = new BoardFieldHex(toronto);
+        copy.canMoveFromThisForeignHex.Add(PlayerInfo.PlayerColor.colorP2);
+        Assert.DoesNotContain(PlayerInfo.PlayerColor.colorP2, toronto.canMoveFromThisForeignHex);
     }
 
     [Fact]

@@ -152,9 +152,10 @@ namespace ExitGames.Client.Photon.LoadBalancing
             return send(OperationCode.CreateGame, new Dictionary<byte, object> { { ParameterCode.RoomName, roomName }, { ParameterCode.Properties, properties } });
         }
 
-        public bool OpJoinRoom(string roomName)
+        /// <summary>Joins the room; a newcomer to a room with a password gives it.</summary>
+        public bool OpJoinRoom(string roomName, string password = null)
         {
-            return send(OperationCode.JoinGame, new Dictionary<byte, object> { { ParameterCode.RoomName, roomName } });
+            return send(OperationCode.JoinGame, new Dictionary<byte, object> { { ParameterCode.RoomName, roomName }, { ParameterCode.Secret, password } });
         }
 
         /// <summary>Leaves the room; an inactive member may come back, the others have abandoned it.</summary>

@@ -166,7 +166,14 @@ public class RoomServer
                 join(peer, created, code);
                 break;
             case OperationCode.JoinGame:
-                join(peer, rooms.TryGetValue((string)parameters[ParameterCode.RoomName], out GameRoom room) ? room : null, code);
+                GameRoom room = rooms.TryGetValue((string)parameters[ParameterCode.RoomName], out GameRoom found) ? found : null;
+                if (room != null && !room.members.Any(m => m.userId == peer.userId) && room.properties["p"] is string password && password != ""
+                    && !Equals(parameters.GetValueOrDefault(ParameterCode.Secret), password))
+                {
+                    respond(peer, code, ErrorCode.InvalidAuthentication, "The password does not match.");
+                    return;
+                }
+                join(peer, room, code);
                 break;
             case OperationCode.Leave:
                 if (peer.room != null)
@@ -340,12 +347,17 @@ public class RoomServer
         foreach (GameRoom room in rooms)
         {
             Dictionary<string, object> info = new Dictionary<string, object>();
-            foreach (string key in new[] { "n", "m", "v", "p", "MaxPlayers" })
+            foreach (string key in new[] { "n", "m", "v", "MaxPlayers" })
             {
                 if (room.properties[key] != null)
                 {
                     info[key] = room.properties[key];
                 }
+            }
+            // A room's password is never sent; "p" only marks a room that has one.
+            if (room.properties["p"] is string password && password != "")
+            {
+                info["p"] = "*";
             }
             Member mine = room.members.FirstOrDefault(m => m.userId == userId);
             if (mine != null)
