@@ -28,7 +28,7 @@ public class AIHelp : MonoBehaviour
 	private bool shouldAnimate;
 	private BuildPhaseMove buildPhaseMove;
 	private List<InfoMove> buildPhaseMoves;
-	private bool _t1Paused = false;
+	private bool _buildInfoPending = false;
 
 	/// <summary>
 	/// Each list pairs index-for-index with the list after it. Adds and removals must always touch
@@ -508,8 +508,7 @@ public class AIHelp : MonoBehaviour
 				StartCoroutine (camRoll.moveCameraToNewPosition (newPosition));
 				yield return new WaitWhile (() => camRoll.CameraIsMoving);
 				yield return new WaitForSeconds (waitTime);
-				List<GoodsState> tempGoods = InitGoods.goodsState [id];
-				GameObject goods = tempGoods [index].getSprite ();
+				GameObject goods = InitGoods.goodsState [id] [index].getSprite ();
 				GoodsController.activateGood (goods);
 				GoodsSelected goodsSelected = goods.GetComponent<GoodsSelected> ();
 				// setMovement takes y before x.
@@ -609,7 +608,7 @@ public class AIHelp : MonoBehaviour
 		// While goods remain unmoved, the upgrade button is shown again and its state refreshed.
 		if (gameState.unMovedGoogsPlayerLeft != 0)
 		{
-			GameObject upgradeButton = GameObject.Find ("UpgradeLoco") as GameObject;
+			GameObject upgradeButton = GameObject.Find ("UpgradeLoco");
 			if (upgradeButton != null)
 			{
 				UIButton upgradeButtonButton = upgradeButton.GetComponent<UIButton>();
@@ -655,14 +654,14 @@ public class AIHelp : MonoBehaviour
 
 	/// <summary>
 	/// Runs on a worker thread, so no Unity API may be used here because that API is main-thread
-	/// only. Clearing _t1Paused is what releases buildPhaseCoroutine, so it must stay after
+	/// only. Clearing _buildInfoPending is what releases buildPhaseCoroutine, so it must stay after
 	/// buildPhaseMoves is assigned.
 	/// </summary>
 	void getBuildInfo() 
 	{
 		GameState gameState = GameStateSingleton.getInstance();
 		buildPhaseMoves = gameState.ai_buildTrackNew();
-		_t1Paused = false;
+		_buildInfoPending = false;
 	}
 
 	IEnumerator buildPhaseCoroutine(bool multiplayer)
@@ -696,11 +695,11 @@ public class AIHelp : MonoBehaviour
 
 			// The flag is raised before the thread starts, so the poll loop cannot see a value
 			// left cleared by an earlier run.
-			_t1Paused = true;
+			_buildInfoPending = true;
 			StartCoroutine(aiWaitingAnimation ());
 			Thread m_Thread = new Thread(new ThreadStart(getBuildInfo));
 			m_Thread.Start();
-			while(_t1Paused)
+			while(_buildInfoPending)
 			{
 				yield return new WaitForSeconds(0.1f);
 			}
@@ -834,12 +833,9 @@ public class AIHelp : MonoBehaviour
 
 			RotateRails.updateTracksLeftTxt(false);
 			rail.transform.localScale = new Vector3(1.2f, 1.2f, 1.0f);
-			string railNamed = rail.name;
-			string pattern = string.Empty;
-			string replace = "(Clone)";
 			// The child carries the prefab name without "(Clone)", e.g. "21-22(Clone)" gives
 			// "21-22". The rotation is applied to that child, not to the root.
-			string result = railNamed.Replace(replace, pattern);
+			string result = rail.name.Replace("(Clone)", string.Empty);
 			rail.transform.Find(result).gameObject.GetComponent<RectTransform>().transform.eulerAngles = rotation;
 
 			UnityEngine.UI.Image railRender = rail.GetComponentInChildren<UnityEngine.UI.Image>();
@@ -852,8 +848,7 @@ public class AIHelp : MonoBehaviour
 			// holds one object per hex.
 			if (VectorMap.mappedRails[infoMove.x, infoMove.y] != null)
 			{
-				GameObject oldGameObject = VectorMap.mappedRails[infoMove.x, infoMove.y];
-				Destroy(oldGameObject);
+				Destroy(VectorMap.mappedRails[infoMove.x, infoMove.y]);
 			}
 			VectorMap.mappedRails[infoMove.x, infoMove.y] = rail;
 
@@ -885,9 +880,9 @@ public class AIHelp : MonoBehaviour
 
 		// The remaining-tracks label is parsed as an integer and lowered by one per track or token
 		// move. Int32.Parse throws if the label holds anything else.
-		int temp = Int32.Parse(GameObject.Find("TracksLeftBuildTxt").GetComponent<UILabel>().text);
-		temp--;
-		GameObject.Find("TracksLeftBuildTxt").GetComponent<UILabel>().text = temp.ToString();
+		int tracksLeft = Int32.Parse(GameObject.Find("TracksLeftBuildTxt").GetComponent<UILabel>().text);
+		tracksLeft--;
+		GameObject.Find("TracksLeftBuildTxt").GetComponent<UILabel>().text = tracksLeft.ToString();
 	}
 
 	IEnumerator buildCityCorountine(InfoMove infoMove, GameState gameState, GamePlay gamePlay, BoardFieldHex hex)
@@ -940,8 +935,7 @@ public class AIHelp : MonoBehaviour
 		RotateRails.updateTracksLeftTxt(true);
 		if (VectorMap.mappedRails[newerY, newerX] != null)
 		{
-			GameObject oldGameObject = VectorMap.mappedRails[newerY, newerX];
-			Destroy(oldGameObject);
+			Destroy(VectorMap.mappedRails[newerY, newerX]);
 		}
 		VectorMap.mappedRails[newerY, newerX] = city;
 
@@ -1051,11 +1045,11 @@ public class AIHelp : MonoBehaviour
 					growthMarkerClone.transform.rotation = Camera.main.transform.rotation;
 					Camera.main.GetComponent<GamePlay>().alphaGrowthMarkered(growthMarkerClone);
 				}
-				int temp = goodsSupplySpaces.Count;
+				int supplySpacesCount = goodsSupplySpaces.Count;
 				// Slot names must stay contiguous with two digits. Example: with four spaces and
 				// goodsIndex 1, GoodsSlot01 is destroyed and 02, 03, 04 are renamed 01, 02, 03.
 				Destroy(GameObject.Find("GoodsSlot" + (goodsIndex.ToString("00"))));
-				for (int i = (goodsIndex + 1); i < (temp + 1); i++)
+				for (int i = (goodsIndex + 1); i < (supplySpacesCount + 1); i++)
 				{
 					GameObject.Find("GoodsSlot" + i.ToString("00")).name = "GoodsSlot" + (i - 1).ToString("00");
 				}
@@ -1094,7 +1088,7 @@ public class AIHelp : MonoBehaviour
 	IEnumerator buyCapitalCoroutine(bool multiplayer)
 	{
 		GameState gameState = GameStateSingleton.getInstance();
-		int result = -1;
+		int loanLevel = -1;
 		int currentCapital = 0;
 
 		if (multiplayer)
@@ -1113,21 +1107,21 @@ public class AIHelp : MonoBehaviour
 				}
 				yield return new WaitForSeconds(PhotonServicer.ServiceTimeInterval);
 			}
-			result = loanLevels[indexInList];
+			loanLevel = loanLevels[indexInList];
 			loanPlayerNumbers.RemoveAt(indexInList);
 			loanLevels.RemoveAt(indexInList);
 		}
 		else
 		{
-			result = gameState.ai_buyCapital();
+			loanLevel = gameState.ai_buyCapital();
 		}
 
 		IsMoveProceeding = true;
 		yield return StartCoroutine(showWindowIfNeeded());
 
-		// currentCapital is zero, so result is the number of arrow clicks. A result of 3 clicks
-		// three times and then presses LoanBtn. A result of 0 or less clicks nothing.
-		for (int i = currentCapital; i < result; i++)
+		// currentCapital is zero, so loanLevel is the number of arrow clicks. A loanLevel of 3
+		// clicks three times and then presses LoanBtn. A loanLevel of 0 or less clicks nothing.
+		for (int i = currentCapital; i < loanLevel; i++)
 		{
 			EventDelegate.Execute (GameObject.Find ("LoanCanvas/IncreaseArrow").GetComponent<UIEventTrigger> ().onPress);
 			yield return new WaitForSeconds(pressTime);
