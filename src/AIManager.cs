@@ -213,7 +213,7 @@ public class AIManager
 
     private static BoardFieldHex.CityColor commonestGoodsColor(GameState gameState)
     {
-        return gameState.board.towns.SelectMany(t => t.goods).Where(c => (int)c <= 5)
+        return gameState.board.towns.SelectMany(t => t.goods).Where(c => c <= BoardFieldHex.CityColor.colorC5)
             .GroupBy(c => c).OrderByDescending(g => g.Count()).Select(g => g.Key).DefaultIfEmpty(BoardFieldHex.CityColor.colorC0).First();
     }
 

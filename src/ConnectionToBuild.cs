@@ -192,27 +192,27 @@ public class ConnectionToBuild
     /// </summary>
     private static List<RailToBuildInfo> baronsTokenOnCity_FirDirection_OrBuildBeforeCityMove(BoardFieldHex city, int derection, RailToBuildInfo buildInfo, GameState gameState)
     {
-        RailToBuildInfo temp = null;
+        RailToBuildInfo railToBuild = null;
         if (gameState.board.useBaronsToken() == false)
         {
             if (buildInfo != null)
             {
-                temp = new RailToBuildInfo(buildInfo);
-                temp.buildBeforeCity = true;
+                railToBuild = new RailToBuildInfo(buildInfo);
+                railToBuild.buildBeforeCity = true;
             }
         }
         else
         {
-            temp = new RailToBuildInfo(city.indX, city.indY, 0, derection, RailTail.Side.top);
-            temp.isBarons = true;
-            temp.connections = new int[] { -1, -1, -1, -1, -1, -1 };
+            railToBuild = new RailToBuildInfo(city.indX, city.indY, 0, derection, RailTail.Side.top);
+            railToBuild.isBarons = true;
+            railToBuild.connections = new int[] { -1, -1, -1, -1, -1, -1 };
         }
 
         List<RailToBuildInfo> result = new List<RailToBuildInfo>();
 
-        if (temp != null)
+        if (railToBuild != null)
         {
-            result.Add(temp);
+            result.Add(railToBuild);
         }
 
         return result;
@@ -224,15 +224,15 @@ public class ConnectionToBuild
     /// </summary>
     private static List<RailToBuildInfo> useBaronsTokensForRails_case1(List<RailToBuildInfo> railsToBuild, ConnectionToBuild move, GameState gameState)
     {       
-        BoardFieldHex goalCity = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex; 
+        BoardFieldHex extraInfoTown = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex; 
         
         if (railsToBuild != null && railsToBuild.Count == 1)
         {
             RailTail rail = gameState.railsDictionary.railTiles[railsToBuild[0].indAtRailTailArray];
             bool city = (railsToBuild[0].side == RailTail.Side.top) ? rail.isVillage2 : rail.isVillage1;
 
-            // if rail is on goalCity
-            if (railsToBuild[0].whereX == goalCity.indX && railsToBuild[0].whereY == goalCity.indY)
+            // if rail is on extraInfoTown
+            if (railsToBuild[0].whereX == extraInfoTown.indX && railsToBuild[0].whereY == extraInfoTown.indY)
             {
                 for (int i = 0; i < 6; i++)
                 {
@@ -255,9 +255,9 @@ public class ConnectionToBuild
     /// </summary>
     private static List<RailToBuildInfo> useBaronsTokensForRails_case2(List<RailToBuildInfo> railsToBuild, BoardFieldHex goal, ConnectionToBuild move, GameState gameState)
     {        
-        BoardFieldHex goalCity = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex;
+        BoardFieldHex extraInfoTown = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex;
         
-        bool onStartBecauseBoots = move.startCity.indX == goalCity.indX && move.startCity.indY == goalCity.indY;
+        bool onStartBecauseBoots = move.startCity.indX == extraInfoTown.indX && move.startCity.indY == extraInfoTown.indY;
 
         if ( onStartBecauseBoots && railsToBuild != null && (railsToBuild.Count == 0) )
         {
@@ -356,13 +356,13 @@ public class ConnectionToBuild
                 useBaronsTokensIfNeeded(move, gameState);
 
                 bool buildBeforeCity = false;
-                BoardFieldHex goalCity = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex;
+                BoardFieldHex extraInfoTown = gameState.aimanager.connectionsGraph.vertexes[move.extraInfoTownId].hex;
 
                 if (move.railsToBuild != null)
                 {
                     for (int i = 0; i < move.railsToBuild.Count; i++)
                     {
-                        if (move.railsToBuild[i].whereX == goalCity.indX && move.railsToBuild[i].whereY == goalCity.indY)
+                        if (move.railsToBuild[i].whereX == extraInfoTown.indX && move.railsToBuild[i].whereY == extraInfoTown.indY)
                         {
                             // If several tracks lie on that hex, the last one found decides;
                             // railsToBuild2 is scanned after railsToBuild.
@@ -375,7 +375,7 @@ public class ConnectionToBuild
                 {
                     for (int i = 0; i < move.railsToBuild2.Count; i++)
                     {
-                        if (move.railsToBuild2[i].whereX == goalCity.indX && move.railsToBuild2[i].whereY == goalCity.indY)
+                        if (move.railsToBuild2[i].whereX == extraInfoTown.indX && move.railsToBuild2[i].whereY == extraInfoTown.indY)
                         {
                             buildBeforeCity = (move.railsToBuild2[i].buildBeforeCity == true) ? false : true;
                         }

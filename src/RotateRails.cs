@@ -60,7 +60,7 @@ public class RotateRails : MonoBehaviour
     /// <summary>
     /// The tiles of every kind are unlimited, so there is no count of a kind left to lower.
     /// </summary>
-    public static void updateTracksLeftTxt(bool flag)
+    public static void updateTracksLeftTxt(bool isCity)
     {
     }
 }
