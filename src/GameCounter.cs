@@ -69,14 +69,13 @@ MonoBehaviour
 	public void IncLoanNum()
 	{
 		GameState gameState = GameStateSingleton.getInstance();
-		string value = transform.GetComponent<UILabel>().text;
 		// int.Parse throws if the label holds anything but a number, so the loan label must only
 		// ever show digits.
-		int num = int.Parse(value);
-		if(num < gameState.maxCapitalToBuy(gameState.currentPlayer))
+		int loans = int.Parse(transform.GetComponent<UILabel>().text);
+		if(loans < gameState.maxCapitalToBuy(gameState.currentPlayer))
 		{
-			num++;
-			if(num == gameState.maxCapitalToBuy(gameState.currentPlayer))
+			loans++;
+			if(loans == gameState.maxCapitalToBuy(gameState.currentPlayer))
 			{
 				GameObject.Find("LoanCanvas/IncreaseArrow").GetComponent<UIButton>().isEnabled = false;
 			}
@@ -84,8 +83,8 @@ MonoBehaviour
 		}
 		
 		// Each loan counts as 5 coins, so 3 loans show 15.
-		GameObject.Find("CoinTxt").GetComponent<UILabel>().text = (num*5).ToString ();
-		transform.GetComponent<UILabel>().text = num.ToString ();
+		GameObject.Find("CoinTxt").GetComponent<UILabel>().text = (loans*GameState.loanMoney).ToString ();
+		transform.GetComponent<UILabel>().text = loans.ToString ();
 	}
 
 	public void IncBidNum()
@@ -112,34 +111,33 @@ MonoBehaviour
 		}
 		else
 		{
-			string value = transform.GetComponent<UILabel>().text;
-			int num = 0;
-			bool parseSucces = int.TryParse(value, out num);
+			int bid = 0;
+			bool parseSucces = int.TryParse(transform.GetComponent<UILabel>().text, out bid);
 
 			if (parseSucces)
 			{
-				if (num < gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney())
+				if (bid < gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney())
 				{
-					num++;
+					bid++;
 				}
 			}
 			else
 			{
 				// A label that is neither pass, bid text nor a number restarts at the minimum bid,
 				// capped by available money. A minimum of 10 with 7 available gives 7.
-				num = Mathf.Min(gameState.currentBidMinimumLevel, gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney());
+				bid = Mathf.Min(gameState.currentBidMinimumLevel, gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney());
 			}
 
-			if (num >= gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney())
+			if (bid >= gameState.playersOrderInfo[gameState.currentPlayer].avalibleMoney())
 			{
 				GameObject.Find("BidCanvas/IncreaseArrow").GetComponent<UIButton>().isEnabled = false;
 			}
-			if (num > gameState.currentBidMinimumLevel)
+			if (bid > gameState.currentBidMinimumLevel)
 			{
 				GameObject.Find("BidCanvas/DecreaseArrow").GetComponent<UIButton>().isEnabled = gameState.playersOrderInfo[gameState.currentPlayer].IsHumanAndLocal;
 			}
 
-			transform.GetComponent<UILabel>().text = num.ToString();
+			transform.GetComponent<UILabel>().text = bid.ToString();
 		}
 	}
 
@@ -167,42 +165,41 @@ MonoBehaviour
 				return;
 
 			// int.Parse throws here if the label is not numeric.
-			int num = int.Parse(value);
+			int bid = int.Parse(value);
 			
 			// Stepping down stops at the current minimum bid.
-			if(num > gameState.currentBidMinimumLevel)
+			if(bid > gameState.currentBidMinimumLevel)
 			{
-				num--;
+				bid--;
 			}
 			
-			if(num == gameState.currentBidMinimumLevel)
+			if(bid == gameState.currentBidMinimumLevel)
 			{
 				GameObject.Find("BidCanvas/DecreaseArrow").GetComponent<UIButton>().isEnabled = false;
 			}
 			
-			transform.GetComponent<UILabel>().text = num.ToString();
+			transform.GetComponent<UILabel>().text = bid.ToString();
 		}
 	}
 	
 	public void DecLoanNum()
 	{
 		GameState gameState = GameStateSingleton.getInstance();
-		string value = transform.GetComponent<UILabel>().text;
-		int num = int.Parse(value);
+		int loans = int.Parse(transform.GetComponent<UILabel>().text);
 		
 		// Loans never go below minLoan (0), and the decrease arrow is disabled once 0 is reached.
-		if(num > minLoan)
+		if(loans > minLoan)
 		{
-			num--;
-			if(num == minLoan)
+			loans--;
+			if(loans == minLoan)
 			{
 				GameObject.Find("LoanCanvas/DecreaseArrow").GetComponent<UIButton>().isEnabled = false;
 			}
 			GameObject.Find ("LoanCanvas/IncreaseArrow").GetComponent<UIButton>().isEnabled = gameState.playersOrderInfo[gameState.currentPlayer].IsHumanAndLocal;
 		}
 		
-		GameObject.Find("CoinTxt").GetComponent<UILabel>().text = (num*5).ToString ();
-		transform.GetComponent<UILabel>().text = num.ToString ();
+		GameObject.Find("CoinTxt").GetComponent<UILabel>().text = (loans*GameState.loanMoney).ToString ();
+		transform.GetComponent<UILabel>().text = loans.ToString ();
 	}
 
 	/// <summary>
