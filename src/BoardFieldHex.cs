@@ -253,8 +253,7 @@ public class BoardFieldHex
     }
 
 	public bool isForeignCityOKForCurrentPlayer(GameState gameState) {
-		PlayerInfo.PlayerColor colorOfCurrentPlayer = gameState.playersOrderInfo [gameState.currentPlayer].color;
-		return isForeignCityOKForCurrentPlayer (gameState, colorOfCurrentPlayer);
+		return isForeignCityOKForCurrentPlayer (gameState, gameState.playersOrderInfo [gameState.currentPlayer].color);
 	}
 
 	/// <summary>

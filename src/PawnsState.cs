@@ -14,17 +14,17 @@ public class PawnsState
 
     private int posY;
 
-    public PawnsState(int rot, GameObject s, int x, int y)
+    public PawnsState(int rot, GameObject sprite, int x, int y)
     {
         setRotation(rot);
-        setSprite(s);
+        setSprite(sprite);
         setPosX(x);
         SetPosY(y);
     }
 
-    public void setRotation(int pos)
+    public void setRotation(int rotation)
     {
-        this.rotation = pos;
+        this.rotation = rotation;
     }
 
     public void setSprite(GameObject img)
