@@ -130,13 +130,13 @@ public class GoodsPlaceOnClick : MonoBehaviour
     public void removeRef(GameObject currentGood)
     {
         List<List<GoodsState>> goodsState = InitGoods.goodsState;
-        int x = 0;
+        int removedPosition = 0;
         bool first = true;
         for (int i = 0; i < goodsState[hex.townID].Count; i++)
         {
             if (first && currentGood == goodsState[hex.townID][i].getSprite())
             {
-                x = goodsState[hex.townID][i].getPosition();
+                removedPosition = goodsState[hex.townID][i].getPosition();
                 first = false;
             }
             else if (!first)
@@ -149,7 +149,7 @@ public class GoodsPlaceOnClick : MonoBehaviour
         }
         // The entry is removed by its stored position rather than the loop index, so both must
         // agree.
-        goodsState[hex.townID].RemoveAt(x);
+        goodsState[hex.townID].RemoveAt(removedPosition);
         GoodsSelected.deactivateGoods(currentGood.transform);
         InitGoods.goodsPositioning(goodsState[hex.townID], true, true);
     }
@@ -160,13 +160,13 @@ public class GoodsPlaceOnClick : MonoBehaviour
     public static void removeRefAi(GameObject currentGood, int townId)
     {
         List<List<GoodsState>> goodsState = InitGoods.goodsState;
-        int x = 0;
+        int removedPosition = 0;
         bool first = true;
         for (int i = 0; i < goodsState[townId].Count; i++)
         {
             if (first && currentGood == goodsState[townId][i].getSprite())
             {
-                x = goodsState[townId][i].getPosition();
+                removedPosition = goodsState[townId][i].getPosition();
                 first = false;
             }
             else if (!first)
@@ -174,42 +174,40 @@ public class GoodsPlaceOnClick : MonoBehaviour
                 goodsState[townId][i].setPosition(i - 1);
             }
         }
-        goodsState[townId].RemoveAt(x);
+        goodsState[townId].RemoveAt(removedPosition);
         GoodsSelected.deactivateGoods(currentGood.transform);
         InitGoods.goodsPositioning(goodsState[townId], true, true);
     }
 
-    IEnumerator animate(List<List<Vector3[]>> temp)
+    IEnumerator animate(List<List<Vector3[]>> route)
     {
         // With slider 0 this is 1.7, with 0.5 it is 4.2, with 1 it is 6.7. A larger value gives
         // the camera smaller steps.
         float timing = 1.70f + 5f * PlayerPrefs.GetFloat("SliderValue"); //offset 1,7, coefficient 5
         GameObject currentGood = GoodsController.currentGood();
-        List<Vector3[]> tmps = temp[0];
-        Vector3[] currenetPos = tmps[0];
-        lastPos = currenetPos[0];
+        lastPos = route[0][0][0];
         // The camera drifts toward the route's first point, where the reversed walk ends, at z
         // -10.
         lastPos.z = -10;
         // This is a distance per step, not a time. At slider 0 it is 1.2, at 0.5 it is 0.75, at 1
         // it is 0.3. It must stay positive or the while loop below never exits.
-        float journeyTime = 1.2f + (-0.9f) * PlayerPrefs.GetFloat("SliderValue"); //offset 1,2, coefficient 0,9
+        float goodStepDistance = 1.2f + (-0.9f) * PlayerPrefs.GetFloat("SliderValue"); //offset 1,2, coefficient 0,9
         float length = 0;
         float distance = Vector3.Distance(Camera.main.transform.position, lastPos);
-        foreach (List<Vector3[]> d in temp)
+        foreach (List<Vector3[]> rails in route)
         {
             // Each list of rails adds 2 × its count, so lists of 3 and 2 rails give 6 + 4 = 10,
             // minus 2 is 8, times timing 1.7 is 13.6. If the sum is 0 (one list holding one rail),
             // the camera step is infinite and the camera jumps straight to lastPos.
-            length += (d.Count * 3) - (d.Count);
+            length += (rails.Count * 3) - (rails.Count);
         }
         length -= 2;
         length *= timing;
-        float cameraJourneyTime = distance / length;
+        float cameraStepDistance = distance / length;
         // Reverse() changes the caller's lists in place, so the route must not be replayed
         // afterwards. Update replaces revertGoodsPos once the token is home.
-        temp.Reverse();
-        foreach (List<Vector3[]> rails in temp)
+        route.Reverse();
+        foreach (List<Vector3[]> rails in route)
         {
             rails.Reverse();
             foreach (Vector3[] rail in rails)
@@ -221,9 +219,9 @@ public class GoodsPlaceOnClick : MonoBehaviour
                     while (Vector3.Distance(rail[i], currentGood.transform.position) > 0.1f)
                     {
                         currentGood.transform.position = Vector3.MoveTowards
-                            (currentGood.transform.position, rail[i], journeyTime);
+                            (currentGood.transform.position, rail[i], goodStepDistance);
                         Camera.main.transform.position = Vector3.MoveTowards
-                           (Camera.main.transform.position, lastPos, cameraJourneyTime);
+                           (Camera.main.transform.position, lastPos, cameraStepDistance);
                         yield return new WaitForSeconds(0.0f);
                     }
                 }
@@ -309,8 +307,7 @@ public class GoodsPlaceOnClick : MonoBehaviour
                                         GoodsController.resetGood();
                                     }
                                     this.activateGoods();
-                                    GameObject g = InitGoods.goodsState[hex.townID][0].getSprite();
-                                    g.GetComponentInParent<GoodsSelected>().goodSelected();
+                                    InitGoods.goodsState[hex.townID][0].getSprite().GetComponentInParent<GoodsSelected>().goodSelected();
                                 }
                                 else
                                 {
@@ -438,10 +435,9 @@ public class GoodsPlaceOnClick : MonoBehaviour
                 if (Camera.main.orthographicSize == lerpZoomOut && finishIsAnimating)
                 {
                     currentGood.transform.position = Vector3.MoveTowards(currentGood.transform.position, backToPlace, Time.deltaTime * 8.0f);
-                    Vector3 temp = currentGood.transform.position;
                     // Exact comparison works for the same reason as the zoom-in check. z is not
                     // compared.
-                    if (temp.x == backToPlace.x)
+                    if (currentGood.transform.position.x == backToPlace.x)
                     {
                         if (currentGood.transform.position.y == backToPlace.y)
                         {
