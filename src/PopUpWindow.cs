@@ -107,9 +107,7 @@ public class PopUpWindow : MonoBehaviour {
 
         GameObject loadingIndicatorPopUpObject = NGUITools.AddChild(uiRoot, Resources.Load("ListPrefab/PopUp Waiting Indicator Window", typeof(GameObject)) as GameObject);
 
-        PopUpWindow loadingWindow = setupAndShowWindow(loadingIndicatorPopUpObject);
-
-        return loadingWindow;
+        return setupAndShowWindow(loadingIndicatorPopUpObject);
     }
 
     /// <summary>

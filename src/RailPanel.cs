@@ -9,7 +9,7 @@ public class RailPanel : MonoBehaviour {
 	
 	private Animator myAnimator;
 	private float vertExtent;
-	private GameObject gridLayout;
+	private GameObject bottomCanvas;
 	public bool hidden;
 	public bool first;
 	private float toggleHeight;
@@ -33,7 +33,7 @@ public class RailPanel : MonoBehaviour {
 
 	
 	void Start () {
-		gridLayout = GameObject.Find ("BottomCanvas");
+		bottomCanvas = GameObject.Find ("BottomCanvas");
 		myAnimator = gameObject.GetComponent<Animator>();
 		setActiveBottomCanvases (true);
 	}
@@ -109,7 +109,7 @@ public class RailPanel : MonoBehaviour {
 	/// true shows the rails frame and the filter and hides the cities; false does the reverse.
 	/// </summary>
 	private void setActiveBottomCanvases(bool tracksActive) {
-		gridLayout.transform.Find ("BottomFrameRails").gameObject.SetActive (tracksActive);
+		bottomCanvas.transform.Find ("BottomFrameRails").gameObject.SetActive (tracksActive);
 		citiesCanvas.SetActive (!tracksActive);
 		filterCanvas.SetActive (tracksActive);
 	}
@@ -196,7 +196,7 @@ public class RailPanel : MonoBehaviour {
 		if(!ReferenceEquals(railCanvas, null))	
 			railCanvas.GetComponent<UIGrid> ().Reposition ();
 		// Scrolls the bottom canvas back to its start after the grid is repositioned.
-		gridLayout.GetComponent<UIScrollView> ().SetDragAmount (0, 0, false);
+		bottomCanvas.GetComponent<UIScrollView> ().SetDragAmount (0, 0, false);
 	}
 
 }
