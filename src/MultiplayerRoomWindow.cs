@@ -318,8 +318,8 @@ public class MultiplayerRoomWindow : MultiplayerWindowTemplate
         {
             if (i == playerListItems.Count)
             {
-                GameObject roomsListItemGameObject = NGUITools.AddChild(playerItmesGrid.gameObject, playerListItemPrefab);
-                playerListItems.Add(roomsListItemGameObject.GetComponent<PlayerInRoomListItem>());
+                GameObject playerListItemGameObject = NGUITools.AddChild(playerItmesGrid.gameObject, playerListItemPrefab);
+                playerListItems.Add(playerListItemGameObject.GetComponent<PlayerInRoomListItem>());
                 playerListItems[i].OnChangePawnColorButtonClicked += OnChangePawnColorButtonClicked;
                 needsRepositioningGrid = true;
             }

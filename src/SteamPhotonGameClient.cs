@@ -407,8 +407,8 @@ public class SteamPhotonGameClient : ExitGames.Client.Photon.LoadBalancing.LoadB
                 // Parameters counts as no Result.
                 if (response.Parameters != null && response.Parameters.TryGetValue("Result", out notifObj))
                 {
-                    Dictionary<string, object> debugInfo = notifObj as Dictionary<string, object>;
-                    foreach (var element in debugInfo)
+                    Dictionary<string, object> notifResult = notifObj as Dictionary<string, object>;
+                    foreach (var element in notifResult)
                     {
                         Debug.Log(String.Format("Key: {0} Value: {1}", element.Key, element.Value.ToString()));
                     }
