@@ -64,9 +64,8 @@ public class FacebookHelper : MonoBehaviour {
     {
         get
         {
-            bool status = Constants.CurrentPlatform !=
+            return Constants.CurrentPlatform !=
                                    FacebookUnityPlatform.Unknown;
-            return status;
         }
     }
     /// <summary>
