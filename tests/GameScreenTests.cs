@@ -6,7 +6,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J18 and J20: AI players play the game screen by pressing its buttons; a saved log replays.</summary>
+/// <summary>AI players play the game screen by pressing its buttons; a saved log replays.</summary>
 public class GameScreenTests
 {
     /// <summary>Lines typed by a person: each comes a while after the one before.</summary>

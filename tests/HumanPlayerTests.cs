@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J11–J17: a person plays the game screen by clicks and taps, beside AI players.</summary>
+/// <summary>A person plays the game screen by clicks and taps, beside AI players.</summary>
 public class HumanPlayerTests
 {
     private GameState Game { get { return GameStateSingleton.getInstance(); } }

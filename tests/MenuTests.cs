@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1–J6 and J10 on the menu scene.</summary>
+/// <summary>On the menu scene.</summary>
 public class MenuTests
 {
     public MenuTests()

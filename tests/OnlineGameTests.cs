@@ -5,7 +5,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J21: an online game; the other player's moves come from the room and are played out.</summary>
+/// <summary>An online game; the other player's moves come from the room and are played out.</summary>
 public class OnlineGameTests : IDisposable
 {
     private readonly server::RoomServer rooms;

@@ -8,7 +8,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22, J23 and J27 against the room server stand-in, started by each test.</summary>
+/// <summary>Against the room server stand-in, started by each test.</summary>
 public class OnlineTests : IDisposable
 {
     private readonly server::RoomServer server;

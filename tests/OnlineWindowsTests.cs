@@ -6,7 +6,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J24–J26: the open rooms, room and reset password windows of the lobby, against the server stand-in.</summary>
+/// <summary>The open rooms, room and reset password windows of the lobby, against the server stand-in.</summary>
 public class OnlineWindowsTests : IDisposable
 {
     private readonly server::RoomServer rooms;

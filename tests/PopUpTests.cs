@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>J7: the pop-ups of PopUpWindow, built from their prefabs under the menu's UI Root.</summary>
+/// <summary>The pop-ups of PopUpWindow, built from their prefabs under the menu's UI Root.</summary>
 public class PopUpTests
 {
     public PopUpTests()

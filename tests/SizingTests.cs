@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8 and J9: window and button sizing, and the rising credits camera, in the menu scene.</summary>
+/// <summary>Window and button sizing, and the rising credits camera, in the menu scene.</summary>
 public class SizingTests
 {
     public SizingTests()
