@@ -17,11 +17,11 @@ public class RulesTests
         }, Board.MapType.MAP_000_USA, false);
     }
 
-    private ErrorBuildTrack Move(InfoMove.MooveType type, int val = 0, int x = 0, int y = 0, int special = 0, bool flag = false)
+    private ErrorBuildTrack Move(InfoMove.MooveType type, int val = 0, int x = 0, int y = 0, int special = 0, bool specialBool = false)
     {
         InfoMove move = new InfoMove(type, val, x, y);
         move.specialVal1 = special;
-        move.specialBool = flag;
+        move.specialBool = specialBool;
         return game.makeMove(move);
     }
 
