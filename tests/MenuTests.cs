@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>On the menu scene.</summary>
+/// <summary>The menu scene: player slots, pawn colours, tutorial mode, map rules, what's-new and alerts, button sounds, maps that must be bought.</summary>
 public class MenuTests
 {
     public MenuTests()

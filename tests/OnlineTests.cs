@@ -8,7 +8,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Against the room server stand-in, started by each test.</summary>
+/// <summary>The Photon client, the multiplayer test screen and the Facebook sign-in, against the room server stand-in, started by each test.</summary>
 public class OnlineTests : IDisposable
 {
     private readonly server::RoomServer server;
