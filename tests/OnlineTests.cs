@@ -114,6 +114,9 @@ public class OnlineTests : IDisposable
         Example.Run("click Lobby/CreateRoomBasicBtn");
         Until(() => MultiplayerHelper.MultiplayerHelperInstance.IsConnectedAndInRoom);
         Assert.True(MultiplayerHelper.MultiplayerHelperInstance.HasCurrentGameBaseRules());
+        Until(() => Example.Find("Lobby/Status").GetComponent<UnityEngine.UI.Text>().text.StartsWith("Joined to room"));
+        Commands.Output("click Lobby/LoadGameBtn", "wait 1");
+        Assert.Null(GameObject.Find("PhaseTxt"));
         Example.Run("click Lobby/TakeColorBtn");
 
         SteamPhotonGameClient guest = SignedIn("Guest");
